@@ -1,0 +1,26 @@
+namespace ChartboostSDK {
+
+	public enum CBClickError {
+		UriInvalid,
+		UriUnrecognized,
+		AgeGateFailure,
+		Internal
+	}
+
+	/// <summary>
+	/// Values are explicit, from 1 to 5; no member equals zero.
+	/// </summary>
+	public enum CBLevelType {
+		HIGHEST_LEVEL_REACHED = 1,
+		CURRENT_AREA = 2,
+		CHARACTER_LEVEL = 3,
+		OTHER_SEQUENTIAL = 4,
+		OTHER_NONSEQUENTIAL = 5
+	}
+
+	public enum CBStatusBarBehavior {
+		Ignore,
+		RespectButtons,
+		Respect
+	}
+}

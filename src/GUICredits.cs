@@ -1,0 +1,21 @@
+using UnityEngine;
+using System.Collections;
+
+public class GUICredits : MonoBehaviour
+{
+
+
+	/// <summary>
+	/// Counts up one credit per 0.1s, so 1000 credits take about 100 seconds.
+	/// </summary>
+	public IEnumerator UpdateCredits (int creds)
+	{
+		int i = 0;
+		while (i < creds) {
+			yield return new WaitForSeconds(.1f);
+			guiText.text = i.ToString ("n0") + "c";
+			i ++;
+		}
+	}
+
+}
