@@ -187,6 +187,7 @@ public class NavigationManager : MonoBehaviour {
 		PlayerPrefs.SetString ("CurrentLevel", name); //Just to get to save location of player.
 		clickEnabled = true;
 		UpdateStoryLabel ();
+		EnableRandomEncounter ();
 		saveManager.SaveState (0);
 	}
 

@@ -1,0 +1,58 @@
+using UnityEngine;
+
+// Small helpers for building scene objects in code, as the editor would have placed them.
+public static class SceneKit
+{
+	public static GameObject Obj(string name, GameObject parent = null, float x = 0f, float y = 0f, float z = 0f)
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null) go.transform.parent = parent.transform;
+		go.transform.position = new Vector3(x, y, z);
+		return go;
+	}
+
+	// A GUIText at a viewport position (0..1).
+	public static GUIText Text(string name, string text, float x, float y, GameObject parent = null)
+	{
+		GUIText gt = Obj(name, parent, x, y).AddComponent<GUIText>();
+		gt.text = text;
+		gt.fontSize = 20;
+		return gt;
+	}
+
+	// A GUITexture at a viewport position, with a blank texture named after the object.
+	public static GUITexture Texture(string name, float x, float y, GameObject parent = null, float width = 120f, float height = 40f)
+	{
+		GUITexture tex = Obj(name, parent, x, y).AddComponent<GUITexture>();
+		tex.texture = Resources.Load<Texture2D>("GUI/" + name);
+		tex.pixelInset = new Rect(-width / 2, -height / 2, width, height);
+		return tex;
+	}
+
+	// A ButtonFadeOnClick button: a GUIText whose label is shown, running a ButtonManager action.
+	public static ButtonFadeOnClick Button(string name, string action, float x, float y, GameObject parent = null, string label = null, string sound = "beep")
+	{
+		GUIText gt = Text(name, label ?? name, x, y, parent);
+		ButtonFadeOnClick button = gt.gameObject.AddComponent<ButtonFadeOnClick>();
+		button.action = action;
+		button.sound = sound;
+		return button;
+	}
+
+	public static SpriteRenderer Sprite(string name, string spritePath, GameObject parent = null, float x = 0f, float y = 0f)
+	{
+		SpriteRenderer sr = Obj(name, parent, x, y).AddComponent<SpriteRenderer>();
+		if (spritePath != null) sr.sprite = Resources.Load<Sprite>(spritePath);
+		return sr;
+	}
+
+	// The main camera, with the GUILayer that touch forwarding hit-tests against.
+	public static GameObject Camera(string name = "Main Camera")
+	{
+		GameObject cam = Obj(name, null, 0f, 0f, -10f);
+		cam.tag = "MainCamera";
+		cam.AddComponent<UnityEngine.Camera>();
+		cam.AddComponent<GUILayer>();
+		return cam;
+	}
+}

@@ -1,0 +1,117 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The upgrade shop ("Upgrade"): opened from the menu, the story's battle menu and the map; Back returns there.
+public class ShopTests
+{
+	// Opens the shop from the menu and lets the credits count up; returns what `show` prints, line by line.
+	static string[] OpenShop(GameHost h)
+	{
+		h.Run("click Upgrades");
+		h.Run("wait 3");
+		return Show(h);
+	}
+
+	static string[] Show(GameHost h)
+	{
+		return h.Run("show").Split('\n');
+	}
+
+	[Fact]
+	public void Credits_start_at_the_free_amount_and_are_shown()
+	{
+		string[] shown = OpenShop(Harness.Start());
+
+		Assert.Contains("level: Upgrade", shown);
+		Assert.Contains("text Credits: 1,000c", shown);
+		Assert.Contains("text AttackLabel: Attack             300c", shown);
+		Assert.Contains("text AttackBar: ------", shown);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void Buying_takes_the_cost_raises_the_level_fills_the_bar_and_shows_max_at_the_cap()
+	{
+		GameHost h = Harness.Start();
+		OpenShop(h);
+
+		h.Run("click Attack");
+		for (int i = 0; i < 5; i++)
+			h.Run("click Potion");
+		h.Run("wait 2");
+		string[] shown = Show(h);
+
+		Assert.Equal(1, PlayerPrefs.GetInt("Upgrade_Attack"));
+		Assert.Equal(5, PlayerPrefs.GetInt("Upgrade_Potion"));
+		Assert.Contains("text Credits: 200c", shown);
+		Assert.Contains("text AttackBar: ---------", shown);
+		Assert.Contains("text PotionBar: " + new string('-', 21), shown);
+		Assert.Contains("text PotionLabel: max             Potion", shown);
+		Assert.Equal(6, shown.Count(l => l == "sound: purchase"));
+	}
+
+	[Fact]
+	public void Too_dear_or_past_the_cap_plays_the_error_and_changes_nothing()
+	{
+		GameHost h = Harness.Start();
+		PlayerPrefs.SetInt("credits", 250);
+		PlayerPrefs.SetInt("Upgrade_Potion", 5);
+		OpenShop(h);
+
+		h.Run("click Attack");
+		h.Run("click Potion");
+		h.Run("wait 2");
+		string[] shown = Show(h);
+
+		Assert.Equal(2, shown.Count(l => l == "sound: error"));
+		Assert.DoesNotContain("sound: purchase", shown);
+		Assert.Contains("text Credits: 250c", shown);
+		Assert.Equal(0, PlayerPrefs.GetInt("Upgrade_Attack"));
+		Assert.Equal(5, PlayerPrefs.GetInt("Upgrade_Potion"));
+		Assert.Equal(250, PlayerPrefs.GetInt("credits"));
+	}
+
+	[Fact]
+	public void Clicking_a_label_buys_as_its_button_does()
+	{
+		GameHost h = Harness.Start();
+		OpenShop(h);
+
+		h.Run("click CritLabel");
+		h.Run("wait 2");
+		string[] shown = Show(h);
+
+		Assert.Equal(1, PlayerPrefs.GetInt("Upgrade_Crit"));
+		Assert.Contains("text Credits: 800c", shown);
+		Assert.Contains("sound: purchase", shown);
+	}
+
+	[Fact]
+	public void The_board_shows_every_level_and_the_earned_points()
+	{
+		GameHost h = Harness.Start();
+		string[] keys = { "Attack", "Crit", "Block", "CritDmg", "Potion", "UP", "SP" };
+		for (int i = 0; i < keys.Length; i++)
+			PlayerPrefs.SetInt("Upgrade_" + keys[i], i + 1);
+
+		string[] shown = OpenShop(h);
+
+		for (int i = 0; i < keys.Length; i++)
+			Assert.Contains("text Board" + keys[i] + ": " + (i + 1), shown);
+	}
+
+	[Fact]
+	public void Back_from_the_menu_reopens_the_menu()
+	{
+		GameHost h = Harness.Start();
+		OpenShop(h);
+
+		h.Run("click Back");
+		string[] shown = Show(h);
+
+		Assert.Contains("level: Main Menu", shown);
+		Assert.Contains("text Continue: Continue", shown);
+		Assert.Equal(0, PlayerPrefs.GetInt("from_upgrade"));
+	}
+}
