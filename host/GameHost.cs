@@ -127,6 +127,9 @@ public class GameHost
 			if (g.GetComponent<Node>() || (g.transform.root.gameObject.GetComponent<Unit>() && Board(null))) continue;
 			foreach (SpriteRenderer sr in g.GetComponents<SpriteRenderer>())
 				if (sr.enabled && sr.sprite) sb.AppendLine("sprite " + g.name + ": " + sr.sprite.name);
+			// A button's own blank texture is named after it; other art shows.
+			foreach (GUITexture gt in g.GetComponents<GUITexture>())
+				if (gt.enabled && gt.texture && gt.texture.name != g.name) sb.AppendLine("texture " + g.name + ": " + gt.texture.name);
 		}
 		Board(sb);
 		foreach (string label in Engine.GuiButtons) sb.AppendLine("gui: " + label);

@@ -583,8 +583,8 @@ public class BattleManager : MonoBehaviour {
 		yield return new WaitForSeconds(0.3f);
 		getNextEnemy();
 
-		// Firstly, is the enemy even around...
-		if (!currentUnit) {
+		// Firstly, is the enemy even around... (with no enemy left, currentUnit is still the last ally)
+		if (!currentUnit || currentUnit.tag != "Enemy") {
 			yield break;
 		}
 

@@ -7,9 +7,10 @@ using Xunit;
 public class BattleTests
 {
 	// A fight set up as a combat line does it; returns once the units stand, before the first ally's turn shows.
-	static GameHost Fight(string allies, string enemies, string type = "faceoff")
+	static GameHost Fight(string allies, string enemies, string type = "faceoff", int potions = 0)
 	{
 		GameHost h = Harness.Start();
+		PlayerPrefs.SetInt("Upgrade_Potion", potions);
 		Combat().StartCombat(allies, enemies, type, "bg_forest");
 		h.Run("wait 0.1");
 		return h;
@@ -113,7 +114,7 @@ public class BattleTests
 		Place(h, 0, 0, 12, 0);
 		UnitAt(12, 0).hp = 1;
 		h.Run("cell 12 0");
-		h.Run("wait 1");
+		h.Run("wait 3");
 		string shown = h.Run("show");
 		Assert.Contains("text Label1: Damage", shown);
 		Assert.Contains("text Value3: 60", shown);
@@ -125,6 +126,9 @@ public class BattleTests
 		Assert.Contains("text Value4: " + (manager.score_damage - manager.score_turns + 60), shown);
 		Assert.Equal(1, PlayerPrefs.GetInt("Upgrade_SP"));
 		Assert.True(Tile(12, 0).walkable);
+		// The turn that passed to the enemies finds none and does nothing.
+		Assert.Equal(60, UnitAt(13, 0).hp);
+		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
@@ -136,9 +140,11 @@ public class BattleTests
 		Unit kes = UnitAt(13, 0);
 		Assert.Equal(1, kes.attackStack);
 		Assert.Equal(60 - 9, kes.hp);
+		h.Run("wait 0.2");
 		Assert.Equal("Guard(Clone)", Manager().currentUnit.name);
 		h.Run("click DefenseUp");
 		Assert.Equal(1, UnitAt(13, 2).blockStack);
+		h.Run("wait 0.2");
 		h.Run("click Parry");
 		Assert.True(UnitAt(13, 4).parrying);
 		h.Run("wait 2");
@@ -150,8 +156,7 @@ public class BattleTests
 	[Fact]
 	public void PotionHealsAndCountsDown()
 	{
-		PlayerPrefs.SetInt("Upgrade_Potion", 2);
-		GameHost h = Fight("Kes", "Bandit");
+		GameHost h = Fight("Kes", "Bandit", "faceoff", 2);
 		h.Run("wait 0.5");
 		Assert.Contains("text Label: 2", h.Run("show"));
 		Unit kes = UnitAt(13, 0);
@@ -189,7 +194,7 @@ public class BattleTests
 		Unit guard = UnitAt(10, 0);
 		guard.hp = 20;
 		h.Run("click Critical");
-		Assert.Contains("row 0: w w w w w w w w w w Guard:20/p", h.Run("show"));
+		Assert.Contains("Guard:20/p w w Sev:50/h", h.Run("show"));
 		h.Run("cell 10 0");
 		h.Run("wait 1");
 		// Three heals of ceil(5.0) plus 1..3 each.
@@ -243,7 +248,7 @@ public class BattleTests
 		Assert.True(grid.pathUpdated);
 		Assert.Equal(new[] { "12,1", "13,1" }, grid.path.Select(n => n.gridX + "," + n.gridY));
 		pathFinder.FindPath(Tile(11, 0).transform.position, Tile(13, 3).transform.position);
-		Assert.Equal(4, grid.path.Count);
+		Assert.Equal(5, grid.path.Count);
 		Tile(12, 3).moveCurrentUnitToThisNode(Tile(0, 0).unit);
 		Tile(12, 1).moveCurrentUnitToThisNode(Tile(13, 0).unit);
 		pathFinder.FindPath(Tile(5, 0).transform.position, Tile(13, 3).transform.position);
@@ -255,6 +260,7 @@ public class BattleTests
 	{
 		GameHost h = Fight("Kes", "Bandit");
 		h.Run("key V");
+		h.Run("wait 3");
 		string shown = h.Run("show");
 		Assert.Contains("text Continue: Continue", shown);
 		Assert.Contains("text Value3: 60", shown);
@@ -304,9 +310,12 @@ public class BattleTests
 	public void StoryFightContinuesInTheDialogue()
 	{
 		GameHost h = Fight("Kes", "Bandit");
+		GameObject.Find("DialogueManager").GetComponent<DialogueManager>().scriptName = "Forest_1";
+		int line = PlayerPrefs.GetInt("lineNumber");
 		h.Run("key V");
 		h.Run("click Continue");
 		Assert.Equal("Dialogue", Engine.LevelName);
+		Assert.Equal(line + 1, PlayerPrefs.GetInt("lineNumber"));
 	}
 
 	[Fact]

@@ -114,4 +114,46 @@ public class ShopTests
 		Assert.Contains("text Continue: Continue", shown);
 		Assert.Equal(0, PlayerPrefs.GetInt("from_upgrade"));
 	}
+
+	[Fact]
+	public void Back_to_the_story_battle_menu_then_the_fight_uses_the_bought_levels()
+	{
+		GameHost h = Harness.Start();
+		h.Run("click Chapters");
+		h.Run("click Chapter2");
+		for (int i = 0; i < 4; i++)
+			h.Run("key enter");
+		h.Run("click Upgrade");
+		h.Run("click Attack");
+		h.Run("click Potion");
+		h.Run("click Back");
+		h.Run("click Fight");
+		h.Run("wait 2");
+		string[] shown = Show(h);
+
+		Assert.Contains("level: Battle", shown);
+		// Kes: attack 12, plus the one Attack level; the potion button counts the one Potion level.
+		Assert.Contains("text Attack: Attack: 13", shown);
+		Assert.Contains("text Label: 1", shown);
+	}
+
+	[Fact]
+	public void Back_to_the_map_keeps_the_purchase_through_the_maps_autosave_reload()
+	{
+		GameHost h = Harness.Start();
+		h.Run("click MapStory");
+		for (int i = 0; i < 3; i++)
+			h.Run("click");
+		h.Run("click Upgrade");
+		h.Run("click Attack");
+		h.Run("click Back");
+		Assert.Equal("Navigation", Application.loadedLevelName);
+
+		h.Run("click Upgrade");
+		h.Run("wait 3");
+		string[] shown = Show(h);
+
+		Assert.Contains("text Credits: 700c", shown);
+		Assert.Contains("text BoardAttack: 1", shown);
+	}
 }

@@ -48,6 +48,9 @@ public static class MainMenuScene
 		reader.menu_main = menuMain;
 		reader.SeqNum = seqNum.gameObject;
 		reader.continueBtn = SceneKit.Button("Continue", "Continue", 0.5f, 0.7f, menuMain).gameObject;
+		// The screen-fit and fade helpers: the title fades in red, Continue's font follows the screen width.
+		SceneKit.Text("Title", "Main Menu", 0.5f, 0.95f, menuMain).gameObject.AddComponent<TitleFade>();
+		reader.continueBtn.AddComponent<FontSize>().custom = 40;
 
 		GameObject chapterList = SceneKit.Obj("ChapterList", menuMain);
 		for (int i = 0; i < 7; i++)
@@ -72,7 +75,9 @@ public static class MainMenuScene
 		// Options and the save slots' labels (a label's last digit is its slot).
 		GameObject options = SceneKit.Obj("Options", menuMain);
 		SceneKit.Text("CombatDialogue", string.Empty, 0.8f, 0.3f, options).gameObject.AddComponent<Battle_Dialogue_OnOff>();
-		SceneKit.Texture("MusicOn", 0.9f, 0.3f, options).gameObject.AddComponent<DisableOnOptions>();
+		GameObject musicOn = SceneKit.Texture("MusicOn", 0.9f, 0.3f, options).gameObject;
+		musicOn.AddComponent<DisableOnOptions>();
+		musicOn.AddComponent<GuiRatioFixer>();
 		SceneKit.Text("FullVersion", "Full version", 0.8f, 0.1f, options).gameObject.AddComponent<DisableFreeVersion>();
 		// Each option button runs the ButtonManager action of its name, which also writes its label.
 		string[] settings = { "Options_Music", "Options_SFX", "Options_Battle", "Options_Difficulty" };
@@ -93,6 +98,7 @@ public static class MainMenuScene
 
 		// Opened by a combat line.
 		GameObject menuBattle = SceneKit.Obj("BattleMenu");
+		menuBattle.AddComponent<BattleMenu>();
 		SceneKit.Button("Fight", "Battle_Fight", 0.5f, 0.6f, menuBattle);
 		SceneKit.Button("Skip", "Skip_Battle", 0.5f, 0.5f, menuBattle);
 		SceneKit.Button("Upgrade", "Battle_Upgrade", 0.5f, 0.4f, menuBattle);
@@ -110,6 +116,9 @@ public static class MainMenuScene
 		// The backlog: its lines are copies of these two labels, tagged "Backlog" so closing removes them.
 		GameObject backlog = SceneKit.Texture("BacklogBG", 0.5f, 0.5f, null, 1200f, 700f).gameObject;
 		SceneKit.Button("BacklogClose", "Close_Backlog", 0.95f, 0.95f, backlog, "Close");
+		GUITextureScale fit = backlog.AddComponent<GUITextureScale>();
+		fit.widthSize = 1f;
+		fit.heightSize = 1f;
 		backlog.SetActive(false);
 		reader.BacklogBG = backlog;
 		reader.BacklogName = BacklogLabel("BacklogName");

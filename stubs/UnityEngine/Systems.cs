@@ -91,7 +91,8 @@ namespace UnityEngine
 					return asset;
 				}
 			}
-			// Art and sound come back as a blank placeholder named after the resource.
+			// Art and sound come back as a blank placeholder named after the resource; untyped art is a texture.
+			if (type == null && path.StartsWith("Images/")) type = typeof(Texture2D);
 			if (type == typeof(Sprite) || type == typeof(Texture) || type == typeof(Texture2D) || type == typeof(AudioClip))
 			{
 				string key = type.Name + ":" + path;
