@@ -55,4 +55,43 @@ public static class SceneKit
 		cam.AddComponent<GUILayer>();
 		return cam;
 	}
+
+	// A route choice of the route menu: its label and its button texture, both clickable.
+	public static GameObject RouteChoice(int number, string type, GameObject parent, Textarea reader)
+	{
+		float y = 0.7f - 0.15f * number;
+		GUITexture button = Texture("Choice" + number + "BG", 0.5f, y, parent, 600f, 60f);
+		GUIText label = Text("Choice" + number, string.Empty, 0.5f, y, parent);
+		foreach (GameObject go in new[] { label.gameObject, button.gameObject })
+		{
+			Menu_Route_Btn btn = go.AddComponent<Menu_Route_Btn>();
+			btn.textValue = label;
+			btn.GUIValue = button;
+			btn.reader = reader;
+			btn.type = type;
+		}
+		return label.gameObject;
+	}
+
+	// A screen effect prefab (blood, spark) that the readers instantiate.
+	public static GameObject ScreenEffectPrefab(string name)
+	{
+		return Engine.MakePrefab(null, () =>
+		{
+			GameObject go = Sprite(name, null).gameObject;
+			go.AddComponent<ScreenEffect>();
+			return go;
+		});
+	}
+
+	// A backlog line's label prefab, tagged "Backlog" so closing the backlog removes its copies.
+	public static GUIText BacklogLabel(string name)
+	{
+		return Engine.MakePrefab(null, () =>
+		{
+			GUIText label = Text(name, string.Empty, 0f, 0f);
+			label.tag = "Backlog";
+			return label.gameObject;
+		}).GetComponent<GUIText>();
+	}
 }

@@ -112,7 +112,8 @@ public class ShopTests
 
 		Assert.Contains("level: Main Menu", shown);
 		Assert.Contains("text Continue: Continue", shown);
-		Assert.Equal(0, PlayerPrefs.GetInt("from_upgrade"));
+		// from_menu: Back does not send the story on to its battle menu.
+		Assert.DoesNotContain("text Fight: Fight", shown);
 	}
 
 	[Fact]

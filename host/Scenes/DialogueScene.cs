@@ -17,8 +17,8 @@ public static class DialogueScene
 		reader.char_mini = SceneKit.Sprite("CharMini", null, null, -5f, -3f);
 		reader.scriptBG = SceneKit.Texture("ScriptBG", 0.5f, 0.15f, null, 1100f, 160f).gameObject;
 		SceneKit.Text("NameLabel", string.Empty, 0.2f, 0.3f, SceneKit.Texture("NameBox", 0.2f, 0.3f).gameObject);
-		reader.screenBloodEffect = Effect("ScreenBlood");
-		reader.screenSparkEffect = Effect("ScreenSpark");
+		reader.screenBloodEffect = SceneKit.ScreenEffectPrefab("ScreenBlood");
+		reader.screenSparkEffect = SceneKit.ScreenEffectPrefab("ScreenSpark");
 
 		// "tutorial_N" shows the container and its N-th icon.
 		GameObject tutorial = SceneKit.Obj("Tutorial");
@@ -34,6 +34,7 @@ public static class DialogueScene
 
 		// Shown on the way back from the shop.
 		GameObject menuBattle = SceneKit.Obj("BattleMenu");
+		menuBattle.AddComponent<BattleMenu>();
 		SceneKit.Button("Fight", "Battle_Fight", 0.5f, 0.6f, menuBattle);
 		SceneKit.Button("Skip", "Skip_Battle", 0.5f, 0.5f, menuBattle);
 		SceneKit.Button("Upgrade", "Battle_Upgrade", 0.5f, 0.4f, menuBattle);
@@ -42,9 +43,9 @@ public static class DialogueScene
 
 		// Opened by a route line: each choice is a label and its button texture.
 		GameObject menuRoutes = SceneKit.Obj("RouteMenu");
-		reader.choice1Text = Choice(1, "a", menuRoutes);
-		reader.choice2Text = Choice(2, "b", menuRoutes);
-		reader.choice3Text = Choice(3, "c", menuRoutes);
+		reader.choice1Text = SceneKit.RouteChoice(1, "a", menuRoutes, null);
+		reader.choice2Text = SceneKit.RouteChoice(2, "b", menuRoutes, null);
+		reader.choice3Text = SceneKit.RouteChoice(3, "c", menuRoutes, null);
 		menuRoutes.SetActive(false);
 		reader.menu_routes = menuRoutes;
 
@@ -53,42 +54,7 @@ public static class DialogueScene
 		SceneKit.Button("BacklogClose", "Close_Backlog", 0.95f, 0.95f, backlog, "Close");
 		backlog.SetActive(false);
 		reader.BacklogBG = backlog;
-		reader.BacklogName = BacklogLabel("BacklogName");
-		reader.BacklogText = BacklogLabel("BacklogText");
-	}
-
-	static GameObject Choice(int number, string type, GameObject parent)
-	{
-		float y = 0.7f - 0.15f * number;
-		GUITexture button = SceneKit.Texture("Choice" + number + "BG", 0.5f, y, parent, 600f, 60f);
-		GUIText label = SceneKit.Text("Choice" + number, string.Empty, 0.5f, y, parent);
-		foreach (GameObject go in new[] { label.gameObject, button.gameObject })
-		{
-			Menu_Route_Btn btn = go.AddComponent<Menu_Route_Btn>();
-			btn.textValue = label;
-			btn.GUIValue = button;
-			btn.type = type;
-		}
-		return label.gameObject;
-	}
-
-	static GameObject Effect(string name)
-	{
-		return Engine.MakePrefab(null, () =>
-		{
-			GameObject go = SceneKit.Sprite(name, null).gameObject;
-			go.AddComponent<ScreenEffect>();
-			return go;
-		});
-	}
-
-	static GUIText BacklogLabel(string name)
-	{
-		return Engine.MakePrefab(null, () =>
-		{
-			GUIText label = SceneKit.Text(name, string.Empty, 0f, 0f);
-			label.tag = "Backlog";
-			return label.gameObject;
-		}).GetComponent<GUIText>();
+		reader.BacklogName = SceneKit.BacklogLabel("BacklogName");
+		reader.BacklogText = SceneKit.BacklogLabel("BacklogText");
 	}
 }

@@ -34,8 +34,8 @@ public static class MainMenuScene
 		reader.char_body = charBody;
 		reader.char_face = charFace;
 		reader.char_mini = charMini;
-		reader.screenBloodEffect = Effect("ScreenBlood");
-		reader.screenSparkEffect = Effect("ScreenSpark");
+		reader.screenBloodEffect = SceneKit.ScreenEffectPrefab("ScreenBlood");
+		reader.screenSparkEffect = SceneKit.ScreenEffectPrefab("ScreenSpark");
 
 		SceneKit.Obj("Buttons").AddComponent<MenuButtons>();
 		SceneKit.Obj("ButtonManager").AddComponent<ButtonManager>();
@@ -107,9 +107,9 @@ public static class MainMenuScene
 
 		// Opened by a route line: each choice is a label and its button texture, both clickable.
 		GameObject menuRoutes = SceneKit.Obj("RouteMenu");
-		reader.choice1Text = Choice(1, "a", reader, menuRoutes);
-		reader.choice2Text = Choice(2, "b", reader, menuRoutes);
-		reader.choice3Text = Choice(3, "c", reader, menuRoutes);
+		reader.choice1Text = SceneKit.RouteChoice(1, "a", menuRoutes, reader);
+		reader.choice2Text = SceneKit.RouteChoice(2, "b", menuRoutes, reader);
+		reader.choice3Text = SceneKit.RouteChoice(3, "c", menuRoutes, reader);
 		menuRoutes.SetActive(false);
 		reader.menu_routes = menuRoutes;
 
@@ -121,8 +121,8 @@ public static class MainMenuScene
 		fit.heightSize = 1f;
 		backlog.SetActive(false);
 		reader.BacklogBG = backlog;
-		reader.BacklogName = BacklogLabel("BacklogName");
-		reader.BacklogText = BacklogLabel("BacklogText");
+		reader.BacklogName = SceneKit.BacklogLabel("BacklogName");
+		reader.BacklogText = SceneKit.BacklogLabel("BacklogText");
 	}
 
 	// A Menu_Combat_List button that opens (or closes) one list and hides the other.
@@ -131,41 +131,5 @@ public static class MainMenuScene
 		Menu_Combat_List toggle = SceneKit.Text(name, name, x, 0.55f, parent).gameObject.AddComponent<Menu_Combat_List>();
 		toggle.BattleList = list;
 		toggle.ChapterList = otherList;
-	}
-
-	static GameObject Choice(int number, string type, Textarea reader, GameObject parent)
-	{
-		float y = 0.7f - 0.15f * number;
-		GUITexture button = SceneKit.Texture("Choice" + number + "BG", 0.5f, y, parent, 600f, 60f);
-		GUIText label = SceneKit.Text("Choice" + number, string.Empty, 0.5f, y, parent);
-		foreach (GameObject go in new[] { label.gameObject, button.gameObject })
-		{
-			Menu_Route_Btn btn = go.AddComponent<Menu_Route_Btn>();
-			btn.textValue = label;
-			btn.GUIValue = button;
-			btn.reader = reader;
-			btn.type = type;
-		}
-		return label.gameObject;
-	}
-
-	static GameObject Effect(string name)
-	{
-		return Engine.MakePrefab(null, () =>
-		{
-			GameObject go = SceneKit.Sprite(name, null).gameObject;
-			go.AddComponent<ScreenEffect>();
-			return go;
-		});
-	}
-
-	static GUIText BacklogLabel(string name)
-	{
-		return Engine.MakePrefab(null, () =>
-		{
-			GUIText label = SceneKit.Text(name, string.Empty, 0f, 0f);
-			label.tag = "Backlog";
-			return label.gameObject;
-		}).GetComponent<GUIText>();
 	}
 }
