@@ -121,7 +121,7 @@ public class GameHost
 		GameObject[] active = Engine.ActiveObjects().ToArray();
 		foreach (GameObject g in active)
 			foreach (GUIText t in g.GetComponents<GUIText>())
-				if (t.enabled && !string.IsNullOrEmpty(t.text)) sb.AppendLine("text " + g.name + ": " + t.text.Replace("\n", " | "));
+				if (t.enabled && t.color.a > 0f && !string.IsNullOrEmpty(t.text)) sb.AppendLine("text " + g.name + ": " + t.text.Replace("\n", " | "));
 		foreach (GameObject g in active)
 		{
 			if (g.GetComponent<Node>() || (g.transform.root.gameObject.GetComponent<Unit>() && Board(null))) continue;

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 // The upgrade shop ("Upgrade"): a button per Upgrade_* key (texture with UpgradeButton, its label with
@@ -6,21 +5,6 @@ using UnityEngine;
 // touch reader. Opened from the story's battle menu, the map and the menu; Back returns to the level it came from.
 public static class UpgradeScene
 {
-	// The level the shop was opened from: the one built before it.
-	static string openedFrom = "Main Menu";
-
-	public static void RegisterPrefabs()
-	{
-		// No prefabs: this notes each level as it is built, for Back (see openedFrom).
-		Func<string, bool> build = Engine.SceneBuilder;
-		Engine.SceneBuilder = level =>
-		{
-			bool built = build(level);
-			if (level != "Upgrade") openedFrom = level;
-			return built;
-		};
-	}
-
 	public static void Build()
 	{
 		SceneKit.Camera().AddComponent<UpgradeBtnManager>();
@@ -42,7 +26,7 @@ public static class UpgradeScene
 		board.sp_1 = BoardLabel("BoardUP", 0.8f, board.gameObject);
 		board.sp_2 = BoardLabel("BoardSP", 0.9f, board.gameObject);
 
-		SceneKit.Texture("Back", 0.08f, 0.92f).gameObject.AddComponent<BackButton>().loadLevel = openedFrom;
+		SceneKit.Texture("Back", 0.08f, 0.92f).gameObject.AddComponent<BackButton>().loadLevel = Engine.PreviousLevel;
 
 		UpgradeSoundHelper sounds = SceneKit.Obj("UpgradeSounds").AddComponent<UpgradeSoundHelper>();
 		sounds.purchase = Resources.Load<AudioClip>("Sounds/purchase");

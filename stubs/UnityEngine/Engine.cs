@@ -45,6 +45,8 @@ namespace UnityEngine
 		static string nextGui, gui;
 
 		public static string LevelName { get { return levelName; } }
+		// The level that was loaded before this one.
+		public static string PreviousLevel { get; private set; }
 		public static bool QuitRequested { get { return quit; } }
 		public static IEnumerable<GameObject> Objects { get { return scene.ToArray(); } }
 		public static IEnumerable<GameObject> ActiveObjects() { return scene.Where(g => g.activeInHierarchy).ToArray(); }
@@ -61,7 +63,7 @@ namespace UnityEngine
 			Resources.prefabs.Clear();
 			Played.Clear(); Ads.Clear(); Errors.Clear(); Logs.Clear(); GuiButtons.Clear();
 			time = 0; frame = 0; Time.timeScale = 1f;
-			levelName = string.Empty; pendingLevel = null; quit = false;
+			levelName = PreviousLevel = string.Empty; pendingLevel = null; quit = false;
 			loading = 0; makingPrefab = 0;
 			nextKeys.Clear(); nextFire1 = false; nextTouches.Clear(); nextClicks.Clear(); nextGui = gui = null;
 			Input.keysDown.Clear(); Input.fire1Up = false; Input.touches.Clear();
@@ -409,6 +411,7 @@ namespace UnityEngine
 			pendingLevel = null;
 			foreach (GameObject g in scene.ToArray())
 				if (!g.destroyed && !g.transform.root.owner.keepOnLoad) DestroyNow(g);
+			PreviousLevel = levelName;
 			levelName = name;
 			bool built = false;
 			Build(() => built = SceneBuilder != null && SceneBuilder(name));
