@@ -56,6 +56,48 @@ public static class SceneKit
 		return cam;
 	}
 
+	// The readers' menus. In-game: back to the menu, the backlog and the chat button (a click anywhere reads on).
+	public static GameObject InGameMenu()
+	{
+		GameObject menu = Obj("InGameMenu");
+		Button("MenuButton", "Return_Menu", 0.95f, 0.95f, menu, "Menu");
+		Button("BacklogButton", "Dialogue_Backlog", 0.85f, 0.95f, menu, "Log");
+		Texture("ChatButton", 0.9f, 0.1f, menu);
+		return menu;
+	}
+
+	// Opened by a combat line, inactive until then; BattleMenu forwards touches to its buttons.
+	public static GameObject BattleMenu()
+	{
+		GameObject menu = Obj("BattleMenu");
+		menu.AddComponent<BattleMenu>();
+		Button("Fight", "Battle_Fight", 0.5f, 0.6f, menu);
+		Button("Skip", "Skip_Battle", 0.5f, 0.5f, menu);
+		Button("Upgrade", "Battle_Upgrade", 0.5f, 0.4f, menu);
+		menu.SetActive(false);
+		return menu;
+	}
+
+	// Opened by a route line, inactive until then: three choices, "Choice1" to "Choice3".
+	public static GameObject RouteMenu(Textarea reader)
+	{
+		GameObject menu = Obj("RouteMenu");
+		RouteChoice(1, "a", menu, reader);
+		RouteChoice(2, "b", menu, reader);
+		RouteChoice(3, "c", menu, reader);
+		menu.SetActive(false);
+		return menu;
+	}
+
+	// The backlog's background with its Close button, inactive until the backlog opens.
+	public static GameObject Backlog()
+	{
+		GameObject backlog = Texture("BacklogBG", 0.5f, 0.5f, null, 1200f, 700f).gameObject;
+		Button("BacklogClose", "Close_Backlog", 0.95f, 0.95f, backlog, "Close");
+		backlog.SetActive(false);
+		return backlog;
+	}
+
 	// A route choice of the route menu: its label and its button texture, both clickable.
 	public static GameObject RouteChoice(int number, string type, GameObject parent, Textarea reader)
 	{

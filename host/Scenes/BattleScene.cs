@@ -101,25 +101,7 @@ public static class BattleScene
 		manager.critButton = ActionButton("Critical", "Action_Critical", 0.4f, null);
 
 		// The score board, shown when the fight ends.
-		GameObject board = SceneKit.Obj("ScoreBoard");
-		ScoreBoard score = board.AddComponent<ScoreBoard>();
-		score.title = SceneKit.Text("Title", "Battle Over", 0.5f, 0.85f, board);
-		score.label_1 = SceneKit.Text("Label1", string.Empty, 0.4f, 0.7f, board);
-		score.label_2 = SceneKit.Text("Label2", string.Empty, 0.4f, 0.62f, board);
-		score.label_3 = SceneKit.Text("Label3", string.Empty, 0.4f, 0.54f, board);
-		score.label_4 = SceneKit.Text("Label4", string.Empty, 0.4f, 0.46f, board);
-		score.value_1 = SceneKit.Text("Value1", string.Empty, 0.6f, 0.7f, board);
-		score.value_2 = SceneKit.Text("Value2", string.Empty, 0.6f, 0.62f, board);
-		score.value_3 = SceneKit.Text("Value3", string.Empty, 0.6f, 0.54f, board);
-		score.value_4 = SceneKit.Text("Value4", string.Empty, 0.6f, 0.46f, board);
-		score.sp_1 = SceneKit.Text("StoryPoints", string.Empty, 0.4f, 0.36f, board);
-		score.sp_2 = SceneKit.Text("UpgradePoints", string.Empty, 0.6f, 0.36f, board);
-		score.contButton = SceneKit.Text("Continue", "Continue", 0.3f, 0.2f, board).gameObject;
-		score.contButton.AddComponent<battleCont>();
-		SceneKit.Text("Quit", "Quit", 0.5f, 0.2f, board).gameObject.AddComponent<battleQuit>();
-		SceneKit.Text("Retry", "Retry", 0.7f, 0.2f, board).gameObject.AddComponent<battleRetry>();
-		board.SetActive(false);
-		manager.gameOverMenu = board;
+		manager.gameOverMenu = ScoreSheet("Battle Over");
 
 		VisualEffects effects = SceneKit.Obj("VisualEffects").AddComponent<VisualEffects>();
 		effects.explosion = Effect<DamageEffect>("Explosion");
@@ -130,6 +112,27 @@ public static class BattleScene
 		effects.slash = Effect<SlashEffect>("SlashEffect");
 		effects.redSlash = Effect<SlashEffect>("RedSlashEffect");
 		effects.damage = Engine.MakePrefab(null, () => SceneKit.Text("Damage", string.Empty, 0f, 0f).gameObject);
+	}
+
+	// The inactive score sheet: ScoreBoard with its labels, values and points, and Continue, Quit and Retry.
+	public static GameObject ScoreSheet(string title)
+	{
+		GameObject board = SceneKit.Obj("ScoreBoard");
+		ScoreBoard score = board.AddComponent<ScoreBoard>();
+		score.title = SceneKit.Text("Title", title, 0.5f, 0.85f, board);
+		GUIText[] texts = new GUIText[8];
+		for (int i = 0; i < 8; i++)
+			texts[i] = SceneKit.Text((i < 4 ? "Label" : "Value") + (i % 4 + 1), string.Empty, i < 4 ? 0.4f : 0.6f, 0.7f - 0.08f * (i % 4), board);
+		score.label_1 = texts[0]; score.label_2 = texts[1]; score.label_3 = texts[2]; score.label_4 = texts[3];
+		score.value_1 = texts[4]; score.value_2 = texts[5]; score.value_3 = texts[6]; score.value_4 = texts[7];
+		score.sp_1 = SceneKit.Text("StoryPoints", string.Empty, 0.4f, 0.36f, board);
+		score.sp_2 = SceneKit.Text("UpgradePoints", string.Empty, 0.6f, 0.36f, board);
+		score.contButton = SceneKit.Text("Continue", "Continue", 0.3f, 0.2f, board).gameObject;
+		score.contButton.AddComponent<battleCont>();
+		SceneKit.Text("Quit", "Quit", 0.5f, 0.2f, board).gameObject.AddComponent<battleQuit>();
+		SceneKit.Text("Retry", "Retry", 0.7f, 0.2f, board).gameObject.AddComponent<battleRetry>();
+		board.SetActive(false);
+		return board;
 	}
 
 	// A Button_Action: a texture with its label, calling the current unit's method named by buttonType.

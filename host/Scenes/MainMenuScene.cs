@@ -88,38 +88,22 @@ public static class MainMenuScene
 			SceneKit.Button("Save" + slot, "Load", 0.15f, 0.6f - 0.08f * slot, menuMain, string.Empty).gameObject.AddComponent<SaveSlotLabel>();
 		SceneKit.Button("MapStory", "Map_Story", 0.5f, 0.35f, menuMain, "Map Story");
 
-		// While reading: back to the menu, the backlog, and the chat button (a click anywhere reads on).
-		GameObject menuInGame = SceneKit.Obj("InGameMenu");
-		SceneKit.Button("MenuButton", "Return_Menu", 0.95f, 0.95f, menuInGame, "Menu");
-		reader.BacklogButton = SceneKit.Button("BacklogButton", "Dialogue_Backlog", 0.85f, 0.95f, menuInGame, "Log").gameObject;
-		reader.ChatButton = SceneKit.Texture("ChatButton", 0.9f, 0.1f, menuInGame).gameObject;
+		// While reading: back to the menu, the backlog and the chat button; the battle and route menus.
+		GameObject menuInGame = SceneKit.InGameMenu();
+		reader.BacklogButton = menuInGame.transform.Find("BacklogButton").gameObject;
+		reader.ChatButton = menuInGame.transform.Find("ChatButton").gameObject;
 		menuInGame.SetActive(false);
 		reader.menu_inGame = menuInGame;
+		reader.menu_battle = SceneKit.BattleMenu();
+		reader.menu_routes = SceneKit.RouteMenu(reader);
+		reader.choice1Text = reader.menu_routes.transform.Find("Choice1").gameObject;
+		reader.choice2Text = reader.menu_routes.transform.Find("Choice2").gameObject;
+		reader.choice3Text = reader.menu_routes.transform.Find("Choice3").gameObject;
 
-		// Opened by a combat line.
-		GameObject menuBattle = SceneKit.Obj("BattleMenu");
-		menuBattle.AddComponent<BattleMenu>();
-		SceneKit.Button("Fight", "Battle_Fight", 0.5f, 0.6f, menuBattle);
-		SceneKit.Button("Skip", "Skip_Battle", 0.5f, 0.5f, menuBattle);
-		SceneKit.Button("Upgrade", "Battle_Upgrade", 0.5f, 0.4f, menuBattle);
-		menuBattle.SetActive(false);
-		reader.menu_battle = menuBattle;
-
-		// Opened by a route line: each choice is a label and its button texture, both clickable.
-		GameObject menuRoutes = SceneKit.Obj("RouteMenu");
-		reader.choice1Text = SceneKit.RouteChoice(1, "a", menuRoutes, reader);
-		reader.choice2Text = SceneKit.RouteChoice(2, "b", menuRoutes, reader);
-		reader.choice3Text = SceneKit.RouteChoice(3, "c", menuRoutes, reader);
-		menuRoutes.SetActive(false);
-		reader.menu_routes = menuRoutes;
-
-		// The backlog: its lines are copies of these two labels, tagged "Backlog" so closing removes them.
-		GameObject backlog = SceneKit.Texture("BacklogBG", 0.5f, 0.5f, null, 1200f, 700f).gameObject;
-		SceneKit.Button("BacklogClose", "Close_Backlog", 0.95f, 0.95f, backlog, "Close");
+		GameObject backlog = SceneKit.Backlog();
 		GUITextureScale fit = backlog.AddComponent<GUITextureScale>();
 		fit.widthSize = 1f;
 		fit.heightSize = 1f;
-		backlog.SetActive(false);
 		reader.BacklogBG = backlog;
 		reader.BacklogName = SceneKit.BacklogLabel("BacklogName");
 		reader.BacklogText = SceneKit.BacklogLabel("BacklogText");
