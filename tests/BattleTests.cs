@@ -304,6 +304,8 @@ public class BattleTests
 		h.Run("click Quit");
 		Assert.Equal("Navigation", Engine.LevelName);
 		Assert.Equal(line + 1, PlayerPrefs.GetInt("lineNumber"));
+		// The free version asks for an ad at each end button.
+		Assert.Equal(2, Engine.Ads.Count);
 	}
 
 	[Fact]
@@ -316,6 +318,7 @@ public class BattleTests
 		h.Run("click Continue");
 		Assert.Equal("Dialogue", Engine.LevelName);
 		Assert.Equal(line + 1, PlayerPrefs.GetInt("lineNumber"));
+		Assert.Equal(new[] { "Default" }, Engine.Ads);
 	}
 
 	[Fact]
