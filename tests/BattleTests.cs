@@ -328,7 +328,7 @@ public class BattleTests
 		Combat().gameMode = "challenge";
 		Engine.Build(() => SceneKit.Obj("CombatStateManager").AddComponent<CombatStateManager>());
 		Engine.Frame();
-		Assert.Single(Engine.ActiveObjects().Where(g => g.name == "CombatStateManager"));
+		Assert.Single(Engine.ActiveObjects(), g => g.name == "CombatStateManager");
 		Assert.Equal("challenge", Combat().gameMode);
 	}
 

@@ -19,7 +19,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void Credits_start_at_the_free_amount_and_are_shown()
+	public void CreditsStartAtTheFreeAmountAndAreShown()
 	{
 		string[] shown = OpenShop(Harness.Start());
 
@@ -31,7 +31,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void Buying_takes_the_cost_raises_the_level_fills_the_bar_and_shows_max_at_the_cap()
+	public void BuyingTakesTheCostRaisesTheLevelFillsTheBarAndShowsMaxAtTheCap()
 	{
 		GameHost h = Harness.Start();
 		OpenShop(h);
@@ -52,7 +52,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void Too_dear_or_past_the_cap_plays_the_error_and_changes_nothing()
+	public void TooDearOrPastTheCapPlaysTheErrorAndChangesNothing()
 	{
 		GameHost h = Harness.Start();
 		PlayerPrefs.SetInt("credits", 250);
@@ -73,7 +73,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void Clicking_a_label_buys_as_its_button_does()
+	public void ClickingALabelBuysAsItsButtonDoes()
 	{
 		GameHost h = Harness.Start();
 		OpenShop(h);
@@ -88,7 +88,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void The_board_shows_every_level_and_the_earned_points()
+	public void TheBoardShowsEveryLevelAndTheEarnedPoints()
 	{
 		GameHost h = Harness.Start();
 		string[] keys = { "Attack", "Crit", "Block", "CritDmg", "Potion", "UP", "SP" };
@@ -102,7 +102,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void Back_from_the_menu_reopens_the_menu()
+	public void BackFromTheMenuReopensTheMenu()
 	{
 		GameHost h = Harness.Start();
 		OpenShop(h);
@@ -117,7 +117,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void Back_to_the_story_battle_menu_then_the_fight_uses_the_bought_levels()
+	public void BackToTheStoryBattleMenuThenTheFightUsesTheBoughtLevels()
 	{
 		GameHost h = Harness.Start();
 		h.Run("click Chapters");
@@ -139,7 +139,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void Back_to_the_map_keeps_the_purchase_through_the_maps_autosave_reload()
+	public void BackToTheMapKeepsThePurchaseThroughTheMapsAutosaveReload()
 	{
 		GameHost h = Harness.Start();
 		h.Run("click MapStory");
