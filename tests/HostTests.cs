@@ -120,6 +120,16 @@ public class HostTests
 	}
 
 	[Fact]
+	public void ATouchInTheShopBuysWithTheButtonUnderIt()
+	{
+		GameHost h = Harness.Start();
+		h.Run("click Upgrades");
+		Rect r = h.Find("Attack").guiTexture.GetScreenRect();
+		h.Run("touch " + (r.x + 5) + " " + (r.y + 5));
+		Assert.Equal(1, PlayerPrefs.GetInt("Upgrade_Attack"));
+	}
+
+	[Fact]
 	public void TheBattleMenuForwardsACancelledTouch()
 	{
 		GameHost h = Harness.Start();
