@@ -33,7 +33,7 @@ public class GameHost
 	public void Wait(float seconds)
 	{
 		int frames = (int)Math.Ceiling(seconds / Engine.FrameStep - 1e-6);
-		for (int i = 0; i < frames && !Engine.QuitRequested; i++) Engine.Frame();
+		for (int i = 0; i < frames; i++) Engine.Frame();
 	}
 
 	// The n-th (from 1) active object of that name, in the order the scene made them.

@@ -22,7 +22,6 @@ public static class Program
 			if (line.Trim() == "quit") break;
 			string output = host.Run(line);
 			if (output.Length > 0) Console.WriteLine(output);
-			if (Engine.QuitRequested) break;
 		}
 		return 0;
 	}

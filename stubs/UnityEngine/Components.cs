@@ -16,7 +16,6 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
-		internal string methodName;
 		internal Stack<System.Collections.IEnumerator> stack = new Stack<System.Collections.IEnumerator>();
 		internal bool done;
 		internal long resumeFrame;
@@ -60,13 +59,11 @@ namespace UnityEngine
 		Dictionary<string, bool> bools = new Dictionary<string, bool>();
 		internal override void ResetClone() { bools = new Dictionary<string, bool>(bools); }
 		public void SetBool(string name, bool value) { bools[name] = value; }
-		public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) && v; }
 	}
 
 	public class Light : Behaviour
 	{
 		public float intensity = 1f;
-		public Color color = Color.white;
 	}
 
 	public class AudioSource : Behaviour
@@ -74,11 +71,10 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1f;
 		public float pitch = 1f;
-		public bool loop;
 		bool playing;
 		double endTime;
 
-		public bool isPlaying { get { return playing && (loop || Engine.time < endTime); } }
+		public bool isPlaying { get { return playing && Engine.time < endTime; } }
 		public void Play()
 		{
 			playing = true;
@@ -106,7 +102,6 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float orthographicSize = 5f;
-		public bool orthographic = true;
 
 		public static Camera main
 		{
@@ -125,14 +120,6 @@ namespace UnityEngine
 			float x = (p.x - c.x) / (2f * orthographicSize * aspect) * Screen.width + Screen.width / 2f;
 			float y = (p.y - c.y) / (2f * orthographicSize) * Screen.height + Screen.height / 2f;
 			return new Vector3(x, y, p.z - c.z);
-		}
-		public Vector3 ScreenToWorldPoint(Vector3 s)
-		{
-			float aspect = (float)Screen.width / Screen.height;
-			Vector3 c = transform.position;
-			float x = (s.x - Screen.width / 2f) / Screen.width * (2f * orthographicSize * aspect) + c.x;
-			float y = (s.y - Screen.height / 2f) / Screen.height * (2f * orthographicSize) + c.y;
-			return new Vector3(x, y, s.z + c.z);
 		}
 	}
 
@@ -195,8 +182,6 @@ namespace UnityEngine
 
 	public static class GUI
 	{
-		public static Color color = Color.white;
-
 		// True when the host pressed the button with this label in the current frame.
 		public static bool Button(Rect position, string text) { return Engine.GuiButton(text); }
 		public static bool Button(Rect position, Texture image) { return Engine.GuiButton(image ? image.name : string.Empty); }

@@ -27,7 +27,6 @@ namespace UnityEngine
 		internal static long frame;
 		internal static string levelName = string.Empty;
 		internal static string pendingLevel;
-		internal static bool quit;
 		internal static int makingPrefab;
 		static int loading;
 
@@ -47,7 +46,6 @@ namespace UnityEngine
 		public static string LevelName { get { return levelName; } }
 		// The level that was loaded before this one.
 		public static string PreviousLevel { get; private set; }
-		public static bool QuitRequested { get { return quit; } }
 		public static IEnumerable<GameObject> Objects { get { return scene.ToArray(); } }
 		public static IEnumerable<GameObject> ActiveObjects() { return scene.Where(g => g.activeInHierarchy).ToArray(); }
 
@@ -63,7 +61,7 @@ namespace UnityEngine
 			Resources.prefabs.Clear();
 			Played.Clear(); Ads.Clear(); Errors.Clear(); Logs.Clear(); GuiButtons.Clear();
 			time = 0; frame = 0; Time.timeScale = 1f;
-			levelName = PreviousLevel = string.Empty; pendingLevel = null; quit = false;
+			levelName = PreviousLevel = string.Empty; pendingLevel = null;
 			loading = 0; makingPrefab = 0;
 			nextKeys.Clear(); nextFire1 = false; nextTouches.Clear(); nextClicks.Clear(); nextGui = gui = null;
 			Input.keysDown.Clear(); Input.fire1Up = false; Input.touches.Clear();
@@ -103,7 +101,6 @@ namespace UnityEngine
 			Touch t = new Touch();
 			t.position = position;
 			t.phase = phase;
-			t.tapCount = 1;
 			nextTouches.Add(t);
 		}
 		public static void QueueGui(string label) { nextGui = label; }
@@ -123,7 +120,7 @@ namespace UnityEngine
 			List<GameObject> clicks = nextClicks;
 			nextClicks = new List<GameObject>();
 			foreach (GameObject g in clicks)
-				if (g && g.activeInHierarchy) SendMessage(g, "OnMouseDown", null, false);
+				if (g && g.activeInHierarchy) SendMessage(g, "OnMouseDown");
 
 			RunStarts();
 			if (Time.timeScale > 0) Broadcast("FixedUpdate");
@@ -224,31 +221,27 @@ namespace UnityEngine
 				if (!mb.destroyed && mb.enabled && mb.owner.activeInHierarchy) Message(mb, message);
 		}
 
-		static MethodInfo FindMethod(Type type, string name, bool withValue)
+		static MethodInfo FindMethod(Type type, string name)
 		{
-			string key = type.FullName + ":" + name + ":" + withValue;
+			string key = type.FullName + ":" + name;
 			MethodInfo found;
 			if (methods.TryGetValue(key, out found)) return found;
 			// The most derived declaration of a name wins; declarations on base classes count too.
-			for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-			{
+			for (Type t = type; t != null && t != typeof(MonoBehaviour) && found == null; t = t.BaseType)
 				found = t.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-					.Where(m => m.Name == name && m.GetParameters().Length <= (withValue ? 1 : 0))
-					.OrderByDescending(m => m.GetParameters().Length).FirstOrDefault();
-				if (found != null) break;
-			}
+					.FirstOrDefault(m => m.Name == name && m.GetParameters().Length == 0);
 			methods[key] = found;
 			return found;
 		}
 
 		// Calls a method by name on a behaviour, private ones too; exceptions are logged, as Unity does.
-		internal static object Call(MonoBehaviour mb, string name, object value = null)
+		internal static object Call(MonoBehaviour mb, string name)
 		{
-			MethodInfo m = FindMethod(mb.GetType(), name, value != null) ?? FindMethod(mb.GetType(), name, false);
+			MethodInfo m = FindMethod(mb.GetType(), name);
 			if (m == null) return null;
 			try
 			{
-				return m.Invoke(mb, m.GetParameters().Length == 1 ? new object[] { value } : null);
+				return m.Invoke(mb, null);
 			}
 			catch (TargetInvocationException e)
 			{
@@ -260,18 +253,17 @@ namespace UnityEngine
 		static void Message(MonoBehaviour mb, string name)
 		{
 			object result = Call(mb, name);
-			if (result is IEnumerator) StartCoroutine(mb, (IEnumerator)result, name);
+			if (result is IEnumerator) StartCoroutine(mb, (IEnumerator)result);
 		}
 
-		internal static void SendMessage(GameObject g, string name, object value, bool withValue)
+		internal static void SendMessage(GameObject g, string name)
 		{
 			bool received = false;
 			foreach (MonoBehaviour mb in g.components.OfType<MonoBehaviour>().ToArray())
 			{
-				if (mb.destroyed || FindMethod(mb.GetType(), name, withValue) == null) continue;
+				if (mb.destroyed || FindMethod(mb.GetType(), name) == null) continue;
 				received = true;
-				object result = Call(mb, name, value);
-				if (result is IEnumerator) StartCoroutine(mb, (IEnumerator)result, name);
+				Message(mb, name);
 			}
 			if (!received) Log("SendMessage " + name + " has no receiver on " + g.name);
 		}
@@ -284,7 +276,7 @@ namespace UnityEngine
 			if (EchoErrors) Console.Error.WriteLine(text);
 		}
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null) return null;
 			if (!owner.owner.activeInHierarchy)
@@ -294,7 +286,6 @@ namespace UnityEngine
 			}
 			Coroutine c = new Coroutine();
 			c.owner = owner;
-			c.methodName = name;
 			c.stack.Push(routine);
 			Step(c);
 			if (!c.done) coroutines.Add(c);
@@ -338,18 +329,10 @@ namespace UnityEngine
 			coroutines.RemoveAll(c => c.done);
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner, string name)
-		{
-			foreach (Coroutine c in coroutines)
-				if (c.owner == owner && (name == null || c.methodName == name)) c.done = true;
-		}
-
 		internal static void Invoke(MonoBehaviour mb, string name, float delay)
 		{
 			invokes.Add(new KeyValuePair<MonoBehaviour, KeyValuePair<string, double>>(mb, new KeyValuePair<string, double>(name, time + delay)));
 		}
-
-		internal static void CancelInvoke(MonoBehaviour mb) { invokes.RemoveAll(i => ReferenceEquals(i.Key, mb)); }
 
 		static void RunInvokes()
 		{
@@ -358,7 +341,7 @@ namespace UnityEngine
 				if (time + 1e-6 < entry.Value.Value) continue;
 				invokes.Remove(entry);
 				if (entry.Key.destroyed) continue;
-				if (FindMethod(entry.Key.GetType(), entry.Value.Key, false) == null)
+				if (FindMethod(entry.Key.GetType(), entry.Value.Key) == null)
 					Log("Trying to Invoke method: " + entry.Key.GetType().Name + "." + entry.Value.Key + " couldn't be called.");
 				else
 					Message(entry.Key, entry.Value.Key);
@@ -438,7 +421,6 @@ namespace UnityEngine
 		{
 			GameObject copy = new GameObject(g.name);
 			copy.tag = g.tag;
-			copy.layer = g.layer;
 			copy.activeField = g.activeField;
 			copies[g] = copy;
 			copies[g.transform] = copy.transform;

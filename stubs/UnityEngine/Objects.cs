@@ -27,7 +27,6 @@ namespace UnityEngine
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
 		public override bool Equals(object o) { return o is Object ? this == (Object)o : o == null && IsNull(this); }
 		public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
-		public int GetInstanceID() { return GetHashCode(); }
 		public override string ToString() { return name; }
 
 		public static Object Instantiate(Object original) { return Engine.Instantiate(original, null, null); }
@@ -47,10 +46,8 @@ namespace UnityEngine
 		internal bool activeField = true;
 		internal bool isPrefab;
 		internal bool keepOnLoad;
-		public int layer;
 		public string tag = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -106,11 +103,6 @@ namespace UnityEngine
 		{
 			return components.Where(c => !c.destroyed).OfType<T>().ToArray();
 		}
-		public T GetComponentInChildren<T>() where T : Component
-		{
-			T[] all = GetComponentsInChildren<T>();
-			return all.Length > 0 ? all[0] : null;
-		}
 		public T[] GetComponentsInChildren<T>() where T : Component { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component
 		{
@@ -125,15 +117,12 @@ namespace UnityEngine
 			foreach (Transform child in t.children.ToArray()) Collect(child, includeInactive, found);
 		}
 
-		public void SendMessage(string methodName) { Engine.SendMessage(this, methodName, null, false); }
-		public void SendMessage(string methodName, object value) { Engine.SendMessage(this, methodName, value, true); }
+		public void SendMessage(string methodName) { Engine.SendMessage(this, methodName); }
 
 		public GUIText guiText { get { return GetComponent<GUIText>(); } }
 		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Light light { get { return GetComponent<Light>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
-		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 
 		public static GameObject Find(string name)
 		{
@@ -161,18 +150,14 @@ namespace UnityEngine
 		public T GetComponent<T>() where T : Component { return owner.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return owner.GetComponent(type); }
 		public T[] GetComponents<T>() where T : Component { return owner.GetComponents<T>(); }
-		public T GetComponentInChildren<T>() where T : Component { return owner.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return owner.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return owner.GetComponentsInChildren<T>(includeInactive); }
 		public void SendMessage(string methodName) { owner.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
 
 		public GUIText guiText { get { return owner.guiText; } }
 		public GUITexture guiTexture { get { return owner.guiTexture; } }
 		public AudioSource audio { get { return owner.audio; } }
 		public Light light { get { return owner.light; } }
-		public Camera camera { get { return owner.camera; } }
-		public Renderer renderer { get { return owner.renderer; } }
 
 		internal Component CloneFor(GameObject newOwner)
 		{
@@ -211,18 +196,9 @@ namespace UnityEngine
 
 		internal override void ResetClone() { awakeCalled = startCalled = startPending = false; }
 
-		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			object result = Engine.Call(this, methodName, value);
-			return result is IEnumerator ? Engine.StartCoroutine(this, (IEnumerator)result, methodName) : null;
-		}
-		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName); }
-		public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
+		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
+		public Coroutine StartCoroutine(string methodName) { return Engine.StartCoroutine(this, Engine.Call(this, methodName) as IEnumerator); }
 		public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time); }
-		public void CancelInvoke() { Engine.CancelInvoke(this); }
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class Transform : Component, IEnumerable
@@ -262,7 +238,6 @@ namespace UnityEngine
 		}
 		public Transform root { get { Transform t = this; while (t.parentField != null) t = t.parentField; return t; } }
 		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
 		public Transform Find(string path)
 		{
 			Transform t = this;
@@ -274,6 +249,5 @@ namespace UnityEngine
 			return t;
 		}
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
-		public void Translate(Vector3 translation) { position = position + translation; }
 	}
 }

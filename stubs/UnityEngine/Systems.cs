@@ -12,9 +12,7 @@ namespace UnityEngine
 	{
 		public static float timeScale = 1f;
 		public static float deltaTime { get { return Engine.FrameStep * timeScale; } }
-		public static float fixedDeltaTime { get { return Engine.FrameStep; } }
 		public static float time { get { return (float)Engine.time; } }
-		public static int frameCount { get { return (int)Engine.frame; } }
 	}
 
 	public static class Screen
@@ -31,7 +29,6 @@ namespace UnityEngine
 
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
 		public static bool GetButtonUp(string buttonName) { return buttonName == "Fire1" && fire1Up; }
-		public static bool GetMouseButtonUp(int button) { return button == 0 && fire1Up; }
 		public static int touchCount { get { return touches.Count; } }
 		public static Touch GetTouch(int index) { return touches[index]; }
 	}
@@ -51,16 +48,13 @@ namespace UnityEngine
 				values[kv.Key] = kv.Value.ValueKind == JsonValueKind.Number ? (object)kv.Value.GetInt32() : kv.Value.GetString();
 		}
 
-		public static int GetInt(string key) { return GetInt(key, 0); }
-		public static int GetInt(string key, int defaultValue) { object v; return values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
-		public static string GetString(string key) { return GetString(key, string.Empty); }
-		public static string GetString(string key, string defaultValue) { object v; return values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
+		public static int GetInt(string key) { object v; return values.TryGetValue(key, out v) && v is int ? (int)v : 0; }
+		public static string GetString(string key) { object v; return values.TryGetValue(key, out v) && v is string ? (string)v : string.Empty; }
 		public static void SetInt(string key, int value) { values[key] = value; Save(); }
 		public static void SetString(string key, string value) { values[key] = value ?? string.Empty; Save(); }
 		public static bool HasKey(string key) { return values.ContainsKey(key); }
 		public static void DeleteKey(string key) { if (values.Remove(key)) Save(); }
-		public static void DeleteAll() { values.Clear(); Save(); }
-		public static void Save()
+		static void Save()
 		{
 			if (file != null) File.WriteAllText(file, JsonSerializer.Serialize(values));
 		}
@@ -115,6 +109,5 @@ namespace UnityEngine
 		public static int loadedLevel { get { return Array.IndexOf(Engine.LevelNames, Engine.levelName); } }
 		public static void LoadLevel(string name) { Engine.pendingLevel = name; }
 		public static void LoadLevel(int index) { Engine.pendingLevel = index >= 0 && index < Engine.LevelNames.Length ? Engine.LevelNames[index] : "#" + index; }
-		public static void Quit() { Engine.quit = true; }
 	}
 }
