@@ -68,7 +68,7 @@ public class GameHost
 					int x, y;
 					if (words.Length < 3 || !int.TryParse(words[1], out x) || !int.TryParse(words[2], out y)) return "usage: cell X Y";
 					Grid grid = BoardGrid();
-					if (grid == null || grid.grid == null) return "no board in this level";
+					if (grid == null) return "no board in this level";
 					if (x < 0 || y < 0 || x >= grid.gridSizeX || y >= grid.gridSizeY) return "no cell " + x + " " + y;
 					Engine.Click(grid.grid[x, y]);
 					break;
@@ -108,10 +108,13 @@ public class GameHost
 		return string.Empty;
 	}
 
+	// The grid of "Battle" and "Mini_1" once it is built; null elsewhere.
 	static Grid BoardGrid()
 	{
+		if (Engine.LevelName != "Battle" && Engine.LevelName != "Mini_1") return null;
 		GameObject manager = GameObject.Find("BattleManager");
-		return manager ? manager.GetComponent<Grid>() : null;
+		Grid grid = manager ? manager.GetComponent<Grid>() : null;
+		return grid != null && grid.grid != null ? grid : null;
 	}
 
 	public string Show()
@@ -119,19 +122,21 @@ public class GameHost
 		StringBuilder sb = new StringBuilder();
 		sb.AppendLine("level: " + Engine.LevelName);
 		GameObject[] active = Engine.ActiveObjects().ToArray();
+		Grid board = BoardGrid();
 		foreach (GameObject g in active)
 			foreach (GUIText t in g.GetComponents<GUIText>())
 				if (t.enabled && t.color.a > 0f && !string.IsNullOrEmpty(t.text)) sb.AppendLine("text " + g.name + ": " + t.text.Replace("\n", " | "));
 		foreach (GameObject g in active)
 		{
-			if (g.GetComponent<Node>() || (g.transform.root.gameObject.GetComponent<Unit>() && Board(null))) continue;
+			// Tiles and, on a board, units show in the board's rows instead.
+			if (g.GetComponent<Node>() || (board != null && g.transform.root.gameObject.GetComponent<Unit>())) continue;
 			foreach (SpriteRenderer sr in g.GetComponents<SpriteRenderer>())
 				if (sr.enabled && sr.sprite) sb.AppendLine("sprite " + g.name + ": " + sr.sprite.name);
 			// A button's own blank texture is named after it; other art shows.
 			foreach (GUITexture gt in g.GetComponents<GUITexture>())
 				if (gt.enabled && gt.texture && gt.texture.name != g.name) sb.AppendLine("texture " + g.name + ": " + gt.texture.name);
 		}
-		Board(sb);
+		if (board != null) Board(sb, board);
 		foreach (string label in Engine.GuiButtons) sb.AppendLine("gui: " + label);
 		foreach (string played in Engine.Played) sb.AppendLine(played);
 		foreach (string ad in Engine.Ads) sb.AppendLine("ad: " + ad);
@@ -144,12 +149,8 @@ public class GameHost
 
 	// The board of "Battle" and "Mini_1", top row first: a unit with its hp, an item, or the tile's colour
 	// (w white, g green move range, o orange attack range, p pink heal target, h another colour such as hp).
-	static bool Board(StringBuilder sb)
+	static void Board(StringBuilder sb, Grid grid)
 	{
-		if (Engine.LevelName != "Battle" && Engine.LevelName != "Mini_1") return false;
-		Grid grid = BoardGrid();
-		if (grid == null || grid.grid == null) return false;
-		if (sb == null) return true;
 		for (int y = grid.gridSizeY - 1; y >= 0; y--)
 		{
 			List<string> cells = new List<string>();
@@ -167,7 +168,6 @@ public class GameHost
 			}
 			sb.AppendLine("row " + y + ": " + string.Join(" ", cells));
 		}
-		return true;
 	}
 
 	static string Colour(SpriteRenderer sr)

@@ -12,7 +12,7 @@ public static class Program
 		for (int i = 0; i + 1 < args.Length; i++)
 			if (args[i] == "--prefs") prefs = Path.GetFullPath(args[i + 1]);
 		Console.WriteLine("prefs: " + prefs);
-		Engine.EchoErrors = true;
+		Engine.Echo = true;
 		GameHost host = new GameHost(prefs);
 		host.Start();
 		Console.WriteLine(host.Show());

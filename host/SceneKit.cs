@@ -115,14 +115,14 @@ public static class SceneKit
 		return label.gameObject;
 	}
 
-	// A screen effect prefab (blood, spark) that the readers instantiate.
-	public static GameObject ScreenEffectPrefab(string name)
+	// An effect prefab: a sprite with the script that animates and removes it (no art, so show does not list it).
+	public static GameObject EffectPrefab<T>(string name) where T : Component
 	{
 		return Engine.MakePrefab(null, () =>
 		{
-			GameObject go = Sprite(name, null).gameObject;
-			go.AddComponent<ScreenEffect>();
-			return go;
+			GameObject effect = Sprite(name, null).gameObject;
+			effect.AddComponent<T>();
+			return effect;
 		});
 	}
 

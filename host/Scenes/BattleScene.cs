@@ -33,14 +33,25 @@ public static class BattleScene
 		MakeUnit("Bandit(Archer)", 45, 1, 8, 0.05f, 1.5f, 0.2f, 0.1f, 2, "range", false);
 	}
 
-	// A unit: Unit and Animator on the root, its sprites on children (body and shadow).
+	// A unit: Unit and Animator on the root, its sprites on children (body and shadow), facing left.
+	public static Unit UnitObject(string name)
+	{
+		GameObject go = SceneKit.Obj(name);
+		go.AddComponent<Animator>();
+		Unit unit = go.AddComponent<Unit>();
+		unit.portrait = name;
+		unit.facing = "left";
+		SceneKit.Sprite("Body", "Images/Units/" + name, go);
+		SceneKit.Sprite("Shadow", "Images/Units/shadow", go);
+		return unit;
+	}
+
+	// A unit prefab with its stats.
 	static void MakeUnit(string name, int hp, int armor, int attack, float crit, float critMultiplier, float block, float parry, int move, string attackType, bool hero)
 	{
 		Engine.MakePrefab("Prefabs/Units/" + name, () =>
 		{
-			GameObject go = SceneKit.Obj(name);
-			go.AddComponent<Animator>();
-			Unit unit = go.AddComponent<Unit>();
+			Unit unit = UnitObject(name);
 			unit.hp = hp;
 			unit.armor = armor;
 			unit.attackDamage = attack;
@@ -51,11 +62,7 @@ public static class BattleScene
 			unit.moveRange = move;
 			unit.attackType = attackType;
 			unit.isHero = hero;
-			unit.portrait = name;
-			unit.facing = "left";
-			SceneKit.Sprite("Body", "Images/Units/" + name, go);
-			SceneKit.Sprite("Shadow", "Images/Units/shadow", go);
-			return go;
+			return unit.gameObject;
 		});
 	}
 
@@ -104,13 +111,13 @@ public static class BattleScene
 		manager.gameOverMenu = ScoreSheet("Battle Over");
 
 		VisualEffects effects = SceneKit.Obj("VisualEffects").AddComponent<VisualEffects>();
-		effects.explosion = Effect<DamageEffect>("Explosion");
-		effects.spark = Effect<DamageEffect>("SparkEffect");
-		effects.shield = Effect<DamageEffect>("ShieldEffect");
-		effects.parry = Effect<DamageEffect>("ParryEffect");
-		effects.blood = Effect<BloodEffect>("BloodEffect");
-		effects.slash = Effect<SlashEffect>("SlashEffect");
-		effects.redSlash = Effect<SlashEffect>("RedSlashEffect");
+		effects.explosion = SceneKit.EffectPrefab<DamageEffect>("Explosion");
+		effects.spark = SceneKit.EffectPrefab<DamageEffect>("SparkEffect");
+		effects.shield = SceneKit.EffectPrefab<DamageEffect>("ShieldEffect");
+		effects.parry = SceneKit.EffectPrefab<DamageEffect>("ParryEffect");
+		effects.blood = SceneKit.EffectPrefab<BloodEffect>("BloodEffect");
+		effects.slash = SceneKit.EffectPrefab<SlashEffect>("SlashEffect");
+		effects.redSlash = SceneKit.EffectPrefab<SlashEffect>("RedSlashEffect");
 		effects.damage = Engine.MakePrefab(null, () => SceneKit.Text("Damage", string.Empty, 0f, 0f).gameObject);
 	}
 
@@ -152,17 +159,6 @@ public static class BattleScene
 			GameObject item = SceneKit.Sprite(name, "Images/Items/" + type).gameObject;
 			item.AddComponent<ItemPickupEffect>().itemType = type;
 			return item;
-		});
-	}
-
-	// An effect: a sprite with the script that animates and removes it (no art, so show does not list it).
-	static GameObject Effect<T>(string name) where T : Component
-	{
-		return Engine.MakePrefab(null, () =>
-		{
-			GameObject effect = SceneKit.Sprite(name, null).gameObject;
-			effect.AddComponent<T>();
-			return effect;
 		});
 	}
 }

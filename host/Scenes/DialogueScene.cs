@@ -17,8 +17,8 @@ public static class DialogueScene
 		reader.char_mini = SceneKit.Sprite("CharMini", null, null, -5f, -3f);
 		reader.scriptBG = SceneKit.Texture("ScriptBG", 0.5f, 0.15f, null, 1100f, 160f).gameObject;
 		SceneKit.Text("NameLabel", string.Empty, 0.2f, 0.3f, SceneKit.Texture("NameBox", 0.2f, 0.3f).gameObject);
-		reader.screenBloodEffect = SceneKit.ScreenEffectPrefab("ScreenBlood");
-		reader.screenSparkEffect = SceneKit.ScreenEffectPrefab("ScreenSpark");
+		reader.screenBloodEffect = SceneKit.EffectPrefab<ScreenEffect>("ScreenBlood");
+		reader.screenSparkEffect = SceneKit.EffectPrefab<ScreenEffect>("ScreenSpark");
 
 		// "tutorial_N" shows the container and its N-th icon.
 		GameObject tutorial = SceneKit.Obj("Tutorial");

@@ -34,8 +34,8 @@ public static class MainMenuScene
 		reader.char_body = charBody;
 		reader.char_face = charFace;
 		reader.char_mini = charMini;
-		reader.screenBloodEffect = SceneKit.ScreenEffectPrefab("ScreenBlood");
-		reader.screenSparkEffect = SceneKit.ScreenEffectPrefab("ScreenSpark");
+		reader.screenBloodEffect = SceneKit.EffectPrefab<ScreenEffect>("ScreenBlood");
+		reader.screenSparkEffect = SceneKit.EffectPrefab<ScreenEffect>("ScreenSpark");
 
 		SceneKit.Obj("Buttons").AddComponent<MenuButtons>();
 		SceneKit.Obj("ButtonManager").AddComponent<ButtonManager>();

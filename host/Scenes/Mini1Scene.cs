@@ -22,14 +22,9 @@ public static class Mini1Scene
 		SceneKit.Sprite("Background", "Images/Backgrounds/bg_forest");
 
 		// The player first, so its Start sets max_hp before the manager shows its hp.
-		GameObject player = SceneKit.Obj("Kes");
-		player.AddComponent<Animator>();
-		Unit unit = player.AddComponent<Unit>();
+		Unit unit = BattleScene.UnitObject("Kes");
 		unit.hp = 5;
-		unit.portrait = "Kes";
-		unit.facing = "left";
-		SceneKit.Sprite("Body", "Images/Units/Kes", player);
-		SceneKit.Sprite("Shadow", "Images/Units/shadow", player);
+		GameObject player = unit.gameObject;
 
 		GameObject managerObject = SceneKit.Obj("BattleManager");
 		Grid grid = managerObject.AddComponent<Grid>();

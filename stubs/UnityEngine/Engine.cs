@@ -16,11 +16,11 @@ namespace UnityEngine
 		public static string[] LevelNames = new string[0];
 		// Builds the named level's objects; false when the level has no scene here.
 		public static Func<string, bool> SceneBuilder;
-		public static bool EchoErrors;
+		// Prints errors and log lines (Unity's console) to standard error.
+		public static bool Echo;
 		public static readonly List<string> Played = new List<string>();
 		public static readonly List<string> Ads = new List<string>();
 		public static readonly List<string> Errors = new List<string>();
-		public static readonly List<string> Logs = new List<string>();
 		public static readonly List<string> GuiButtons = new List<string>();
 
 		internal static double time;
@@ -46,7 +46,6 @@ namespace UnityEngine
 		public static string LevelName { get { return levelName; } }
 		// The level that was loaded before this one.
 		public static string PreviousLevel { get; private set; }
-		public static IEnumerable<GameObject> Objects { get { return scene.ToArray(); } }
 		public static IEnumerable<GameObject> ActiveObjects() { return scene.Where(g => g.activeInHierarchy).ToArray(); }
 
 		// Clears the scene, prefabs, time, input and records, for a fresh start.
@@ -59,7 +58,7 @@ namespace UnityEngine
 			invokes.Clear();
 			destroys.Clear();
 			Resources.prefabs.Clear();
-			Played.Clear(); Ads.Clear(); Errors.Clear(); Logs.Clear(); GuiButtons.Clear();
+			Played.Clear(); Ads.Clear(); Errors.Clear(); GuiButtons.Clear();
 			time = 0; frame = 0; Time.timeScale = 1f;
 			levelName = PreviousLevel = string.Empty; pendingLevel = null;
 			loading = 0; makingPrefab = 0;
@@ -106,7 +105,7 @@ namespace UnityEngine
 		public static void QueueGui(string label) { nextGui = label; }
 
 		public static void RecordAd(string location) { Ads.Add(location); }
-		public static void Log(string message) { Logs.Add(message); }
+		public static void Log(string message) { if (Echo) Console.Error.WriteLine(message); }
 
 		// One frame of the player loop.
 		public static void Frame()
@@ -273,7 +272,7 @@ namespace UnityEngine
 			string where = e.StackTrace == null ? string.Empty : e.StackTrace.Split('\n')[0].Trim();
 			string text = e.GetType().Name + ": " + e.Message + " " + where;
 			Errors.Add(text);
-			if (EchoErrors) Console.Error.WriteLine(text);
+			if (Echo) Console.Error.WriteLine(text);
 		}
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
