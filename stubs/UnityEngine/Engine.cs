@@ -151,11 +151,14 @@ namespace UnityEngine
 		{
 			mb.awakeCalled = true;
 			Message(mb, "Awake");
-			if (mb.enabled && !mb.destroyed && mb.owner.activeInHierarchy)
-			{
-				Message(mb, "OnEnable");
-				mb.startPending = !mb.startCalled;
-			}
+			if (mb.enabled && !mb.destroyed && mb.owner.activeInHierarchy) Enable(mb);
+		}
+
+		// OnEnable, and Start before its next Update if it has not started yet.
+		internal static void Enable(MonoBehaviour mb)
+		{
+			Message(mb, "OnEnable");
+			mb.startPending = !mb.startCalled;
 		}
 
 		static IEnumerable<GameObject> Tree(GameObject g)
@@ -173,11 +176,7 @@ namespace UnityEngine
 				{
 					if (mb.destroyed || !d.activeInHierarchy) continue;
 					if (!mb.awakeCalled) Awaken(mb);
-					else if (mb.enabled)
-					{
-						Message(mb, "OnEnable");
-						mb.startPending = !mb.startCalled;
-					}
+					else if (mb.enabled) Enable(mb);
 				}
 		}
 

@@ -183,8 +183,8 @@ namespace UnityEngine
 				MonoBehaviour mb = this as MonoBehaviour;
 				if (mb != null && mb.awakeCalled && owner.activeInHierarchy)
 				{
-					Engine.Call(mb, value ? "OnEnable" : "OnDisable");
-					if (value) mb.startPending = !mb.startCalled;
+					if (value) Engine.Enable(mb);
+					else Engine.Call(mb, "OnDisable");
 				}
 			}
 		}
