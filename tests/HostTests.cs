@@ -132,10 +132,7 @@ public class HostTests
 	[Fact]
 	public void TheBattleMenuForwardsACancelledTouch()
 	{
-		GameHost h = Harness.Start();
-		h.Run("click Chapters");
-		h.Run("click Chapter2");
-		for (int i = 0; i < 4; i++) h.Run("key enter");
+		GameHost h = StoryTests.Chapter(2, 4);
 		Rect r = h.Find("Skip").guiText.GetScreenRect();
 		// MenuButtons forwards ended touches; only BattleMenu forwards a cancelled one.
 		h.Run("touch " + (r.x + 5) + " " + (r.y + 5) + " canceled");

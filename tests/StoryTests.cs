@@ -6,7 +6,7 @@ using Xunit;
 public class StoryTests
 {
 	// Opens chapter n (1..7) from the chapter list and presses Enter that many times.
-	static GameHost Chapter(int n, int enters)
+	internal static GameHost Chapter(int n, int enters)
 	{
 		GameHost h = Harness.Start();
 		h.Run("click Chapters");
