@@ -27,13 +27,10 @@ public class ButtonManager : MonoBehaviour {
 
 	// BATTLE MENU (opened by a combat line)
 
-	// Fights the battle the combat line set up. Winning reads on in "Dialogue", which loads "Scripts/" + scriptName,
-	// so scriptName names the script being read.
+	// Fights the battle the main story's combat line set up; scriptName "main" has battleCont take a win back to the
+	// Main Menu's reader.
 	void Battle_Fight () {
-		string script = PlayerPrefs.GetString ("currentScript");
-		if (script == string.Empty)
-			script = "Scripts/main";
-		GameObject.Find ("DialogueManager").GetComponent<DialogueManager> ().scriptName = script.Substring ("Scripts/".Length);
+		GameObject.Find ("DialogueManager").GetComponent<DialogueManager> ().scriptName = "main";
 		GameObject.Find ("CombatStateManager").GetComponent<CombatStateManager> ().gameMode = string.Empty;
 		Application.LoadLevel ("Battle");
 	}

@@ -78,13 +78,15 @@ public class Button_ChapterSelect : MonoBehaviour
 		// chapterReference must be a valid index into the current book's chapter table.
 		int chapterNum = chapters [chapterReference];
 
-		// Clears the saved background, music and character so the chapter starts from its own
-		// setup rather than a saved one.
+		// Clears the saved background, music, character, script and mini scene so the chapter
+		// starts from its own setup rather than a saved one.
 		PlayerPrefs.SetInt ("RedScreen", 0);
 		PlayerPrefs.SetInt ("currentBook", PlayerPrefs.GetInt("book"));
 		PlayerPrefs.DeleteKey("currentBG");
 		PlayerPrefs.DeleteKey("currentBGM");
 		PlayerPrefs.DeleteKey("currentChar");
+		PlayerPrefs.DeleteKey("currentScript");
+		PlayerPrefs.DeleteKey("MiniScene");
 		// The chapter's starting line is saved before Initialize runs so the reader resumes there.
 		PlayerPrefs.SetInt ("lineNumber", chapterNum);
 

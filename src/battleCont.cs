@@ -53,6 +53,8 @@ public class battleCont : MonoBehaviour {
 
        if(combatState.gameMode == "challenge" || combatState.gameMode == "encounter")
            Application.LoadLevel("Navigation");
+       else if(GameObject.Find("DialogueManager").GetComponent<DialogueManager>().scriptName == "main")
+           Application.LoadLevel("Main Menu");
        else
            Application.LoadLevel("Dialogue");
 

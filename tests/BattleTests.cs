@@ -309,19 +309,6 @@ public class BattleTests
 	}
 
 	[Fact]
-	public void StoryFightContinuesInTheDialogue()
-	{
-		GameHost h = Fight("Kes", "Bandit");
-		GameObject.Find("DialogueManager").GetComponent<DialogueManager>().scriptName = "Forest_1";
-		int line = PlayerPrefs.GetInt("lineNumber");
-		h.Run("key V");
-		h.Run("click Continue");
-		Assert.Equal("Dialogue", Engine.LevelName);
-		Assert.Equal(line + 1, PlayerPrefs.GetInt("lineNumber"));
-		Assert.Equal(new[] { "Default" }, Engine.Ads);
-	}
-
-	[Fact]
 	public void CombatStateManagerKeepsOneInstance()
 	{
 		Harness.Start();

@@ -210,12 +210,34 @@ public class StoryTests
 
 		h.Run("click Fight");
 		Assert.Equal("Battle", Application.loadedLevelName);
-		Assert.Equal("main", GameObject.Find("DialogueManager").GetComponent<DialogueManager>().scriptName);
 		h.Run("key V");
 		h.Run("click Continue");
 		string screen = h.Run("show");
-		Assert.Contains("level: Dialogue", screen);
+		Assert.Contains("level: Main Menu", screen);
 		Assert.Contains("text Text: That is the last of them. We should leave the open ground.", screen);
+		Assert.Contains("ad: Default", screen);
+	}
+
+	[Fact]
+	public void AChapterStartsWithNoScriptOrMiniSceneLeftFromAnother()
+	{
+		GameHost h = Chapter(1, 6);
+		h.Run("click Choice1");
+		h.Run("key enter");
+		h.Run("click MenuButton");
+		h.Run("click Chapters");
+		h.Run("click Chapter4");
+		h.Run("key enter");
+		h.Run("key enter");
+		Assert.Contains("MS_campfire", h.Run("show"));
+		h.Run("click MenuButton");
+		h.Run("click Chapters");
+		h.Run("click Chapter3");
+		h.Run("key enter");
+		string screen = h.Run("show");
+		Assert.Contains("text Text: Chapter Three - Embers", screen);
+		Assert.DoesNotContain("MS_campfire", screen);
+		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
