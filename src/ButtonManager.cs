@@ -127,13 +127,7 @@ public class ButtonManager : MonoBehaviour {
 		Application.LoadLevel ("Dialogue");
 	}
 
-	// A location story starts at its beginning: a fight quit to the map leaves "continue" (and from the menu,
-	// "from_menu") set, and the shop's Back leaves "from_upgrade" set, which would make Dialogue resume another
-	// script's line, open the battle menu or go back to the menu.
 	void LoadStory () {
-		PlayerPrefs.SetInt ("continue", 0);
-		PlayerPrefs.SetInt ("from_menu", 0);
-		PlayerPrefs.SetInt ("from_upgrade", 0);
 		GameObject.Find ("NavigationManager").GetComponent<NavigationManager> ().LoadStory ();
 	}
 

@@ -44,7 +44,7 @@ public class Buttonable : MonoBehaviour
 			UpdateStats ();
 			originalGUIText = textValue.text;
 			setText ();
-			CheckMax (PlayerPrefs.GetInt (upgradeType), FindLimit (upgradeType));
+			CheckMax (PlayerPrefs.GetInt (upgradeType) - 1, FindLimit (upgradeType));
 		}
 
 
@@ -243,8 +243,8 @@ public class Buttonable : MonoBehaviour
 			
 		}
 
-		// Shows "max" from limit - 1 up, since the level read before the last purchase is one
-		// below the stored level.
+		// ap is the level before the last purchase, one below the stored level, so "max" shows
+		// from limit - 1 up.
 		if (ap >= limit - 1) {
 			if (position == "right") {
 				textValue.text = "max" + padSpaces + originalGUIText;

@@ -42,6 +42,9 @@ public class NavigationManager : MonoBehaviour {
 
 		//Reset combat game mode
 		GameObject.Find ("CombatStateManager").GetComponent<CombatStateManager> ().gameMode = string.Empty;
+		// A fight's "continue" and the menu's "from_menu" act for one scene load; they end on the map.
+		PlayerPrefs.SetInt ("continue", 0);
+		PlayerPrefs.SetInt ("from_menu", 0);
 
 		// A fresh visit reloads slot 0; after a load the flag is cleared so the next visit reloads
 		// again.

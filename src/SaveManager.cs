@@ -44,8 +44,7 @@ public class SaveManager : MonoBehaviour {
 	 * Function: SaveUpgradeState
 	 * 
 	 * Description:
-	 * 	Puts the upgrades, points and credits into the autosave, so points earned or spent away
-	 *  from the map survive the map's reload of slot 0.
+	 * 	Puts the upgrades, points and credits into the autosave, as SaveState does on the map.
 	 **/
 	public void SaveUpgradeState(){
 		CopyKeys (upgradeKeys, false, string.Empty, SlotPrefix (0));
@@ -62,8 +61,9 @@ public class SaveManager : MonoBehaviour {
 			return;
 		}
 		CopyKeys (progressKeys, true, SlotPrefix (slot), string.Empty);
-		CopyKeys (upgradeKeys, false, SlotPrefix (slot), string.Empty);
+		// The autosave leaves the upgrades, points and credits as they are now; a player's slot gives back its own.
 		if (slot != 0) {
+			CopyKeys (upgradeKeys, false, SlotPrefix (slot), string.Empty);
 			gameLoaded = true;
 		}
 	}

@@ -19,7 +19,6 @@ public class UpgradeButton : Buttonable
 			availableCredits = PlayerPrefs.GetInt ("credits");
 			availableCredits -= cost;
 			PlayerPrefs.SetInt ("credits", availableCredits);
-			GameObject.Find ("SaveManager").GetComponent<SaveManager> ().SaveUpgradeState ();
 		} else {
 			UpgradeSoundHelper.Instance.Error ();
 		}

@@ -271,6 +271,7 @@ public class BattleTests
 	public void ChallengeFromTheMenuGoesOnThroughThreeFightsThenToTheMap()
 	{
 		GameHost h = Harness.Start();
+		PlayerPrefs.SetInt("Upgrade_Potion", 2);
 		h.Run("click Battles");
 		h.Run("click Challenge");
 		Assert.Equal("Battle", Engine.LevelName);
@@ -285,9 +286,13 @@ public class BattleTests
 		h.Run("key V");
 		h.Run("click Continue");
 		Assert.Equal(2, Combat().challengeLevel);
+		h.Run("wait 0.5");
+		h.Run("click Potion");
 		h.Run("key V");
 		h.Run("click Continue");
 		Assert.Equal("Navigation", Engine.LevelName);
+		// The potion used in the last fight stays used on the map.
+		Assert.Equal(1, PlayerPrefs.GetInt("Upgrade_Potion"));
 	}
 
 	[Fact]

@@ -135,6 +135,22 @@ public class MapTests
 	}
 
 	[Fact]
+	public void AStoryFightQuitToTheMapLeavesTheNextMenuPlain()
+	{
+		GameHost h = StoryTests.Chapter(2, 4);
+		h.Run("click Fight");
+		h.Run("key V");
+		h.Run("click Quit");
+		Assert.Equal("Navigation", Engine.LevelName);
+		// As the next start does: the Main Menu opens on the map's prefs.
+		Application.LoadLevel("Main Menu");
+		h.Run("wait 0.1");
+		string menu = h.Run("show");
+		Assert.Contains("text Continue: Continue", menu);
+		Assert.DoesNotContain("text Text:", menu);
+	}
+
+	[Fact]
 	public void EmptySlotLabelIsBlankAndLoadingItKeepsTheAutosave()
 	{
 		GameHost h = NewGame();

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The upgrade shop ("Upgrade"): opened from the menu, the story's battle menu and the map; Back returns there.
+// The upgrade shop ("Upgrade"): opened from the menu and the story's battle menu; Back returns there.
 public class ShopTests
 {
 	// Opens the shop from the menu and lets the credits count up; returns what `show` prints, line by line.
@@ -49,6 +49,19 @@ public class ShopTests
 		Assert.Contains("text PotionBar: " + new string('-', 21), shown);
 		Assert.Contains("text PotionLabel: max             Potion", shown);
 		Assert.Equal(6, shown.Count(l => l == "sound: purchase"));
+	}
+
+	[Fact]
+	public void MaxShowsOnlyOnceTheLastLevelIsBought()
+	{
+		GameHost h = Harness.Start();
+		PlayerPrefs.SetInt("Upgrade_Attack", 4);
+		Assert.Contains("text AttackLabel: Attack             300c", OpenShop(h));
+
+		h.Run("click Attack");
+		h.Run("wait 2");
+		Assert.Contains("text AttackLabel: Attack             max", Show(h));
+		Assert.Equal(5, PlayerPrefs.GetInt("Upgrade_Attack"));
 	}
 
 	[Fact]
@@ -136,25 +149,5 @@ public class ShopTests
 		// Kes: attack 12, plus the one Attack level; the potion button counts the one Potion level.
 		Assert.Contains("text Attack: Attack: 13", shown);
 		Assert.Contains("text Label: 1", shown);
-	}
-
-	[Fact]
-	public void BackToTheMapKeepsThePurchaseThroughTheMapsAutosaveReload()
-	{
-		GameHost h = Harness.Start();
-		h.Run("click MapStory");
-		for (int i = 0; i < 3; i++)
-			h.Run("click");
-		h.Run("click Upgrade");
-		h.Run("click Attack");
-		h.Run("click Back");
-		Assert.Equal("Navigation", Application.loadedLevelName);
-
-		h.Run("click Upgrade");
-		h.Run("wait 3");
-		string[] shown = Show(h);
-
-		Assert.Contains("text Credits: 700c", shown);
-		Assert.Contains("text BoardAttack: 1", shown);
 	}
 }

@@ -30,8 +30,6 @@ public static class NavigationScene
 		nav.storyLabel = SceneKit.Button("Story", "LoadStory", 0.4f, 0.1f).gameObject;
 		nav.encounterLabel = SceneKit.Button("Encounter", "Random_Encounter", 0.6f, 0.1f).gameObject;
 		nav.encounterLabel.SetActive(false);
-		// The upgrade shop, as from the story's battle menu (its Back returns here).
-		SceneKit.Button("Upgrade", "Battle_Upgrade", 0.9f, 0.1f);
 
 		for (int slot = 1; slot <= 3; slot++)
 			SceneKit.Button("Save" + slot, "Save", 0.1f, 0.9f - 0.08f * slot, null, "Save " + slot);

@@ -2,7 +2,7 @@ using UnityEngine;
 
 // The upgrade shop ("Upgrade"): a button per Upgrade_* key (texture with UpgradeButton, its label with
 // UpgradeButtonText, its stat bar), the board of levels and points, "Credits", Back, the shop's sounds and the
-// touch reader. Opened from the story's battle menu, the map and the menu; Back returns to the level it came from.
+// touch reader. Opened from the story's battle menu and the menu; Back returns to the level it came from.
 public static class UpgradeScene
 {
 	public static void Build()
