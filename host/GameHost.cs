@@ -10,7 +10,7 @@ using UnityEngine;
 public class GameHost
 {
 	// Frames run after each input command, so that its effect has played out when the next command comes.
-	public float SettleSeconds = 0.5f;
+	public const float SettleSeconds = 0.5f;
 
 	public GameHost(string prefsPath)
 	{

@@ -30,12 +30,12 @@ public static class SceneKit
 	}
 
 	// A ButtonFadeOnClick button: a GUIText whose label is shown, running a ButtonManager action.
-	public static ButtonFadeOnClick Button(string name, string action, float x, float y, GameObject parent = null, string label = null, string sound = "beep")
+	public static ButtonFadeOnClick Button(string name, string action, float x, float y, GameObject parent = null, string label = null)
 	{
 		GUIText gt = Text(name, label ?? name, x, y, parent);
 		ButtonFadeOnClick button = gt.gameObject.AddComponent<ButtonFadeOnClick>();
 		button.action = action;
-		button.sound = sound;
+		button.sound = "beep";
 		return button;
 	}
 
@@ -47,9 +47,9 @@ public static class SceneKit
 	}
 
 	// The main camera, with the GUILayer that touch forwarding hit-tests against.
-	public static GameObject Camera(string name = "Main Camera")
+	public static GameObject Camera()
 	{
-		GameObject cam = Obj(name, null, 0f, 0f, -10f);
+		GameObject cam = Obj("Main Camera", null, 0f, 0f, -10f);
 		cam.tag = "MainCamera";
 		cam.AddComponent<UnityEngine.Camera>();
 		cam.AddComponent<GUILayer>();
@@ -99,7 +99,7 @@ public static class SceneKit
 	}
 
 	// A route choice of the route menu: its label and its button texture, both clickable.
-	public static GameObject RouteChoice(int number, string type, GameObject parent, Textarea reader)
+	public static void RouteChoice(int number, string type, GameObject parent, Textarea reader)
 	{
 		float y = 0.7f - 0.15f * number;
 		GUITexture button = Texture("Choice" + number + "BG", 0.5f, y, parent, 600f, 60f);
@@ -112,7 +112,6 @@ public static class SceneKit
 			btn.reader = reader;
 			btn.type = type;
 		}
-		return label.gameObject;
 	}
 
 	// An effect prefab: a sprite with the script that animates and removes it (no art, so show does not list it).

@@ -7,8 +7,6 @@ using UnityEngine;
 /// </summary>
 public class CombatStateManager : MonoBehaviour {
 
-	public static CombatStateManager Instance;
-
 	public string[] allies;
 	public string[] enemies;
 	public string gameType;
@@ -17,13 +15,8 @@ public class CombatStateManager : MonoBehaviour {
 	public int challengeLevel;
 
 	void Awake() {
-		// Kept across loads; a second copy destroys itself so the fight set up is never lost.
+		// Kept across loads so the fight set up is never lost.
 		DontDestroyOnLoad(transform.gameObject);
-		if (Instance != null) {
-			Destroy(gameObject);
-			return;
-		}
-		Instance = this;
 	}
 
 	// Starts a fight given by a combat line: the units are comma separated.

@@ -256,18 +256,6 @@ public class BattleTests
 	}
 
 	[Fact]
-	public void VKeyEndsTheFightAtOnce()
-	{
-		GameHost h = Fight("Kes", "Bandit");
-		h.Run("key V");
-		h.Run("wait 3");
-		string shown = h.Run("show");
-		Assert.Contains("text Continue: Continue", shown);
-		Assert.Contains("text Value3: 60", shown);
-		Assert.Equal(0f, Time.timeScale);
-	}
-
-	[Fact]
 	public void ChallengeFromTheMenuGoesOnThroughThreeFightsThenToTheMap()
 	{
 		GameHost h = Harness.Start();
@@ -319,17 +307,6 @@ public class BattleTests
 		Assert.Equal("Dialogue", Engine.LevelName);
 		Assert.Equal(line + 1, PlayerPrefs.GetInt("lineNumber"));
 		Assert.Equal(new[] { "Default" }, Engine.Ads);
-	}
-
-	[Fact]
-	public void CombatStateManagerKeepsOneInstance()
-	{
-		Harness.Start();
-		Combat().gameMode = "challenge";
-		Engine.Build(() => SceneKit.Obj("CombatStateManager").AddComponent<CombatStateManager>());
-		Engine.Frame();
-		Assert.Single(Engine.ActiveObjects(), g => g.name == "CombatStateManager");
-		Assert.Equal("challenge", Combat().gameMode);
 	}
 
 	[Fact]

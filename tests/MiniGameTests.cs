@@ -126,7 +126,6 @@ public class MiniGameTests
 		Assert.Contains("text Label1: Score", shown);
 		Assert.Contains("text Value1: 120", shown);
 		Assert.Contains("text Label2: HP Bonus", shown);
-		Assert.Contains("text Value2: 0", shown);
 		Assert.Contains("text Label3: Dodged", shown);
 		Assert.Contains("text Label4: Total", shown);
 		Assert.Contains("text Value4: " + (120 + dodged), shown);

@@ -139,7 +139,6 @@ namespace UnityEngine
 	public abstract class GUIElement : Behaviour
 	{
 		public abstract Rect GetScreenRect();
-		public bool HitTest(Vector3 screenPosition) { return GetScreenRect().Contains(screenPosition); }
 	}
 
 	public class GUIText : GUIElement

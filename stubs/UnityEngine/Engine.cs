@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: the player loop that the host drives. It keeps the scene, sends the messages
-// (Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnGUI, OnMouseDown) by reflection, runs coroutines,
+// (Awake, OnEnable, Start, FixedUpdate, Update, OnGUI, OnMouseDown) by reflection, runs coroutines,
 // invokes and delayed destroys, and loads levels through the host's scene builder. Not part of Unity's API.
 using System;
 using System.Collections;
@@ -126,7 +126,6 @@ namespace UnityEngine
 			Broadcast("Update");
 			RunInvokes();
 			RunCoroutines();
-			Broadcast("LateUpdate");
 			GuiButtons.Clear();
 			Broadcast("OnGUI");
 			gui = null;
@@ -184,10 +183,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject d in Tree(g).ToArray())
 				foreach (MonoBehaviour mb in d.components.OfType<MonoBehaviour>().ToArray())
-				{
 					foreach (Coroutine c in coroutines) if (c.owner == mb) c.done = true;
-					if (mb.awakeCalled && mb.enabled && !mb.destroyed) Message(mb, "OnDisable");
-				}
 		}
 
 		static void RunStarts()

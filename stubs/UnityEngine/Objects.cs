@@ -148,10 +148,6 @@ namespace UnityEngine
 		public override string name { get { return owner.name; } set { owner.name = value; } }
 
 		public T GetComponent<T>() where T : Component { return owner.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return owner.GetComponent(type); }
-		public T[] GetComponents<T>() where T : Component { return owner.GetComponents<T>(); }
-		public T[] GetComponentsInChildren<T>() where T : Component { return owner.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return owner.GetComponentsInChildren<T>(includeInactive); }
 		public void SendMessage(string methodName) { owner.SendMessage(methodName); }
 
 		public GUIText guiText { get { return owner.guiText; } }
@@ -181,11 +177,7 @@ namespace UnityEngine
 				if (enabledField == value) return;
 				enabledField = value;
 				MonoBehaviour mb = this as MonoBehaviour;
-				if (mb != null && mb.awakeCalled && owner.activeInHierarchy)
-				{
-					if (value) Engine.Enable(mb);
-					else Engine.Call(mb, "OnDisable");
-				}
+				if (value && mb != null && mb.awakeCalled && owner.activeInHierarchy) Engine.Enable(mb);
 			}
 		}
 	}
@@ -218,7 +210,6 @@ namespace UnityEngine
 			set { local = parentField != null ? value - parentField.position : value; }
 		}
 		public Vector3 localPosition { get { return local; } set { local = value; } }
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation.eulerAngles = value; } }
 
 		public Transform parent { get { return parentField; } set { SetParent(value); } }
 		public void SetParent(Transform newParent) { SetParent(newParent, true); }
@@ -237,7 +228,6 @@ namespace UnityEngine
 			}
 		}
 		public Transform root { get { Transform t = this; while (t.parentField != null) t = t.parentField; return t; } }
-		public int childCount { get { return children.Count; } }
 		public Transform Find(string path)
 		{
 			Transform t = this;
