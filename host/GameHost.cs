@@ -136,7 +136,7 @@ public class GameHost
 			foreach (GUITexture gt in g.GetComponents<GUITexture>())
 				if (gt.enabled && gt.texture && gt.texture.name != g.name) sb.AppendLine("texture " + g.name + ": " + gt.texture.name);
 		}
-		if (board != null) Board(sb, board);
+		if (board != null) Board(sb, board, active);
 		foreach (string label in Engine.GuiButtons) sb.AppendLine("gui: " + label);
 		foreach (string played in Engine.Played) sb.AppendLine(played);
 		foreach (string ad in Engine.Ads) sb.AppendLine("ad: " + ad);
@@ -147,10 +147,14 @@ public class GameHost
 		return sb.ToString().TrimEnd('\n');
 	}
 
-	// The board of "Battle" and "Mini_1", top row first: a unit with its hp, an item, or the tile's colour
-	// (w white, g green move range, o orange attack range, p pink heal target, h another colour such as hp).
-	static void Board(StringBuilder sb, Grid grid)
+	// The board of "Battle" and "Mini_1", top row first: a unit with its hp, a mini-game arrow flying over the field,
+	// an item, or the tile's colour (w white, g green move range, o orange attack range, p pink heal target, h another
+	// colour such as hp).
+	static void Board(StringBuilder sb, Grid grid, GameObject[] active)
 	{
+		HashSet<Node> arrows = new HashSet<Node>(active.Where(g => g.GetComponent<ProjectForward>()
+			&& Mathf.Abs(g.transform.position.x) <= grid.gridWorldSize.x / 2 && Mathf.Abs(g.transform.position.y) <= grid.gridWorldSize.y / 2)
+			.Select(g => grid.NodeFromWorldPoint(g.transform.position)));
 		for (int y = grid.gridSizeY - 1; y >= 0; y--)
 		{
 			List<string> cells = new List<string>();
@@ -163,6 +167,7 @@ public class GameHost
 					Unit unit = node.unit.GetComponent<Unit>();
 					cells.Add(node.unit.name.Replace("(Clone)", string.Empty) + (unit ? ":" + unit.hp : string.Empty) + "/" + tile);
 				}
+				else if (arrows.Contains(node)) cells.Add("Arrow");
 				else if (node.item) cells.Add("*" + node.item.name.Replace("(Clone)", string.Empty));
 				else cells.Add(tile);
 			}

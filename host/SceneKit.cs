@@ -93,7 +93,8 @@ public static class SceneKit
 	public static GameObject Backlog()
 	{
 		GameObject backlog = Texture("BacklogBG", 0.5f, 0.5f, null, 1200f, 700f).gameObject;
-		Button("BacklogClose", "Close_Backlog", 0.95f, 0.95f, backlog, "Close");
+		// In front of the backlog and of the in-game menu's MenuButton, which it covers.
+		Button("BacklogClose", "Close_Backlog", 0.95f, 0.95f, backlog, "Close").transform.position += Vector3.forward;
 		backlog.SetActive(false);
 		return backlog;
 	}

@@ -40,6 +40,10 @@ public class PortraitManager : MonoBehaviour {
 	// Shows the unit's HP again, leaving the other lines.
 	public IEnumerator StatusTextDataHPOnly(GameObject unit) {
 		yield return null;
+		// The unit runs this, so it goes on after the score sheet has hidden the portrait: draw nothing then.
+		if (!gameObject.activeInHierarchy) {
+			yield break;
+		}
 
 		foreach (GameObject line in hpLines) {
 			Destroy(line);

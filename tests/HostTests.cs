@@ -119,6 +119,23 @@ public class HostTests
 		Assert.Null(h.Find("Continue"));
 	}
 
+	// A touch in the middle of where each button shows: Upgrades under the open chapter list, Close over MenuButton.
+	[Fact]
+	public void ATouchWhereAButtonShowsReachesItOverTheOthers()
+	{
+		GameHost h = StoryTests.Chapter(1, 3);
+		h.Run("click BacklogButton");
+		Rect r = h.Find("BacklogClose").guiText.GetScreenRect();
+		h.Run("touch " + (r.x + r.width / 2) + " " + (r.y + r.height / 2));
+		Assert.Empty(GameObject.FindGameObjectsWithTag("Backlog"));
+
+		h = Harness.Start();
+		h.Run("click Chapters");
+		r = h.Find("Upgrades").guiText.GetScreenRect();
+		h.Run("touch " + (r.x + r.width / 2) + " " + (r.y + r.height / 2));
+		Assert.Equal("Upgrade", Engine.LevelName);
+	}
+
 	[Fact]
 	public void ATouchInTheShopBuysWithTheButtonUnderIt()
 	{

@@ -100,12 +100,14 @@ public class MiniGameTests
 	}
 
 	[Fact]
-	public void AnArrowGoesOnceOffScreenOnTheFarSide()
+	public void AnArrowShowsOverTheFieldAndGoesOnceOffScreenOnTheFarSide()
 	{
-		StartMini();
+		GameHost h = StartMini();
 		GameObject arrow = NextArrow().gameObject;
 		Engine.Frame();
 		Assert.True(arrow);
+		arrow.transform.position = Manager().GetComponent<Grid>().NodeFromGrid(3, 1).transform.position;
+		Assert.Contains("row 1: w w w Arrow w", h.Run("show"));
 		arrow.transform.position = new Vector3(-8.5f, 4f, 0f);
 		Engine.Frame();
 		Assert.True(arrow);
@@ -130,6 +132,8 @@ public class MiniGameTests
 		Assert.Contains("text Label4: Total", shown);
 		Assert.Contains("text Value4: " + (120 + dodged), shown);
 		Assert.Contains("text StoryPoints: 2", shown);
+		// The hit's HP line, drawn a frame later, does not show over the score sheet.
+		Assert.DoesNotContain("text HP:", shown);
 		Assert.False(GameObject.Find("Continue"));
 		Assert.Equal(0f, Time.timeScale);
 		Assert.Equal(2, PlayerPrefs.GetInt("Upgrade_SP"));

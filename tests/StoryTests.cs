@@ -132,13 +132,17 @@ public class StoryTests
 	{
 		GameHost h = Chapter(1, 3);
 		h.Run("click BacklogButton");
+		// The click's release does not read on: the backlog opens on the line shown.
 		string screen = h.Run("show");
+		Assert.Contains("text Text: Thank you for carrying me here, scout.", screen);
 		Assert.Contains("text BacklogName(Clone): Kes", screen);
 		Assert.Contains("text BacklogText(Clone): The stranger is called Niv. The healer says she will live.", screen);
 		Assert.DoesNotContain("BacklogText(Clone): bg_village", screen);
+		Assert.DoesNotContain("BacklogText(Clone): Thank you", screen);
 
 		h.Run("click BacklogClose");
 		Assert.Empty(GameObject.FindGameObjectsWithTag("Backlog"));
+		h.Run("key enter");
 		h.Run("key enter");
 		Assert.Contains("text Text: My pack holds a map of the hills. The Barians want it back.", h.Run("show"));
 	}

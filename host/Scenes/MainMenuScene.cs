@@ -55,7 +55,8 @@ public static class MainMenuScene
 		GameObject chapterList = SceneKit.Obj("ChapterList", menuMain);
 		for (int i = 0; i < 7; i++)
 		{
-			GUITexture chapter = SceneKit.Texture("Chapter" + (i + 1), 0.3f + 0.07f * i, 0.4f, chapterList);
+			// Above the menu's buttons, between Continue and the title, so that it covers none of them.
+			GUITexture chapter = SceneKit.Texture("Chapter" + (i + 1), 0.3f + 0.07f * i, 0.76f, chapterList);
 			chapter.gameObject.AddComponent<GUIText>().text = "Chapter " + (i + 1);
 			chapter.gameObject.AddComponent<Button_ChapterSelect>().chapterReference = i;
 		}

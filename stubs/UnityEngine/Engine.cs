@@ -92,7 +92,7 @@ namespace UnityEngine
 			return prefab;
 		}
 
-		public static void Click(GameObject target) { nextClicks.Add(target); nextFire1 = true; }
+		public static void Click(GameObject target) { nextClicks.Add(target); }
 		public static void QueueFire1() { nextFire1 = true; }
 		public static void QueueKey(KeyCode key) { nextKeys.Add(key); }
 		public static void QueueTouch(Vector2 position, TouchPhase phase = TouchPhase.Ended)
@@ -118,6 +118,8 @@ namespace UnityEngine
 			gui = nextGui; nextGui = null;
 			List<GameObject> clicks = nextClicks;
 			nextClicks = new List<GameObject>();
+			// A click's mouse button is released in the frame after its press.
+			nextFire1 = clicks.Count > 0;
 			foreach (GameObject g in clicks)
 				if (g && g.activeInHierarchy) SendMessage(g, "OnMouseDown");
 
@@ -386,6 +388,8 @@ namespace UnityEngine
 		{
 			string name = pendingLevel;
 			pendingLevel = null;
+			// The release of a click that loaded the level belongs to the scene it ends.
+			nextFire1 = false;
 			foreach (GameObject g in scene.ToArray())
 				if (!g.destroyed && !g.transform.root.owner.keepOnLoad) DestroyNow(g);
 			PreviousLevel = levelName;
