@@ -66,11 +66,10 @@ public static class SceneKit
 		return menu;
 	}
 
-	// Opened by a combat line, inactive until then; BattleMenu forwards touches to its buttons.
+	// Opened by a combat line, inactive until then.
 	public static GameObject BattleMenu()
 	{
 		GameObject menu = Obj("BattleMenu");
-		menu.AddComponent<BattleMenu>();
 		Button("Fight", "Battle_Fight", 0.5f, 0.6f, menu);
 		Button("Skip", "Skip_Battle", 0.5f, 0.5f, menu);
 		Button("Upgrade", "Battle_Upgrade", 0.5f, 0.4f, menu);

@@ -679,10 +679,10 @@ public class BattleManager : MonoBehaviour {
 		}
 
 		// Gets the left and right nodes to check for allies.
-		if (curNode.gridX - range > 0) {
+		if (curNode.gridX - range >= 0) {
 			leftNode = grid.NodeFromGrid(curNode.gridX - range, curNode.gridY);
 		}
-		if (curNode.gridX + range < grid.gridSizeX-1) {
+		if (curNode.gridX + range <= grid.gridSizeX-1) {
 			rightNode = grid.NodeFromGrid(curNode.gridX + range, curNode.gridY);
 		}
 
@@ -872,8 +872,8 @@ public class BattleManager : MonoBehaviour {
 
 		// Calculate critical...
 		if (UnityEngine.Random.value <= attacker_script.critChance) {
-			// Critical damage doubles the normal attack value, so we add the original attack damage to it!
-			damage += attacker_script.attackDamage + attacker_script.critMultiplier;
+			// Critical damage multiplies the normal attack value by the crit multiplier, so we add the rest of it on top!
+			damage += attacker_script.attackDamage * (attacker_script.critMultiplier - 1.0f);
 
 			// Display the critical effect.
 			StartCoroutine(VisualEffects.Instance.Damage(attacker.transform.position, "Critical!", new Color(1.0f, 1.0f, 0.0f)));
@@ -1189,16 +1189,18 @@ public class BattleManager : MonoBehaviour {
 			}
 		} else if (attackType == "spear") {
 			// Left...
-			if (curNode.gridX - 2 >= 0) {
-				// Spear only checks the far cell's bounds, so when only the adjacent cell fits,
-				// neither side cell is marked.
+			if (curNode.gridX - 1 >= 0) {
 				setAttackable(grid.NodeFromGrid(curNode.gridX - 1, curNode.gridY), disable);
+			}
+			if (curNode.gridX - 2 >= 0) {
 				setAttackable(grid.NodeFromGrid(curNode.gridX - 2, curNode.gridY), disable);
 			}
 
 			// Right...
-			if (curNode.gridX + 2 < grid.gridSizeX) {
+			if (curNode.gridX + 1 < grid.gridSizeX) {
 				setAttackable(grid.NodeFromGrid(curNode.gridX + 1, curNode.gridY), disable);
+			}
+			if (curNode.gridX + 2 < grid.gridSizeX) {
 				setAttackable(grid.NodeFromGrid(curNode.gridX + 2, curNode.gridY), disable);
 			}
 		} else if (attackType == "diagonal") {

@@ -18,11 +18,10 @@ public class BattleMenu : MonoBehaviour {
         if (Input.touchCount > 0)
         {
 
-            // Forwarding happens only on the Canceled phase; the inner check repeats the outer
-            // one.
-            if (Input.GetTouch(0).phase == TouchPhase.Canceled)
+            // Forwarding happens when the finger lifts; the inner check repeats the outer one.
+            if (Input.GetTouch(0).phase == TouchPhase.Ended)
             {
-                if (Input.GetTouch(0).phase == TouchPhase.Canceled)
+                if (Input.GetTouch(0).phase == TouchPhase.Ended)
                 {
                     GUIElement n = gLayer.HitTest(Input.GetTouch(0).position);
                     if (n)

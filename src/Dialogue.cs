@@ -442,9 +442,11 @@ public class Dialogue : MonoBehaviour {
 		}
 		else if(line.Contains("combat;")) {
 			// The decrement cancels the increment the next click makes, so reading resumes on this
-			// same line once combat hands control back.
+			// same line once combat hands control back. With battles off the next line is already shown.
 			Handle_Combat(line);
-			currentLine--;
+			if(PlayerPrefs.GetString("Options_Battle") != "Off") {
+				currentLine--;
+			}
 			return;
 		}
 		else if(line.Contains("route;")) {
@@ -471,7 +473,6 @@ public class Dialogue : MonoBehaviour {
 		}
 		else if(Array.IndexOf(musics, line) != -1) {
 			Handle_Music(line);
-			currentLine++;
 			currentLine++;
 			readNextLine();
 		}
@@ -934,10 +935,10 @@ public class Dialogue : MonoBehaviour {
 		float x_text = 0.30f; //needs to be x/2 of our text width while the first is pretty consistent
 		float y_text = 0.86f;
 
-		// Shows up to the 15 lines before the current one. Indices 0 and below are skipped, and
+		// Shows up to the 15 lines before the current one. Negative indices are skipped, and
 		// command lines are skipped without taking a row.
 		for(int i = currentLine - 15; i < currentLine; i++) {
-			if(i > 0) {
+			if(i >= 0) {
 			if(!HookerExists(all_lines[i])) {
 
 				string line = all_lines[i].Trim();

@@ -13,7 +13,7 @@ public class GUICredits : MonoBehaviour
 		int i = 0;
 		while (i < creds) {
 			yield return new WaitForSeconds(.1f);
-			guiText.text = i.ToString ("n0") + "c";
+			guiText.text = (i + 1).ToString ("n0") + "c";
 			i ++;
 		}
 	}

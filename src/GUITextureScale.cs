@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Sizes a GUI texture in pixels from the screen size, keeping the texture's width to height ratio
-/// on the wider branch.
+/// Sizes a GUI texture in pixels from the screen size, keeping the texture's width to height ratio.
 /// </summary>
 public class GUITextureScale : MonoBehaviour {
 
@@ -26,8 +25,8 @@ public class GUITextureScale : MonoBehaviour {
         {
             //ExStretch
 
-            yRatio = screenWidth * textureRatio / widthSize;
-            xRatio = screenHeight * textureRatio / heightSize;
+            yRatio = screenHeight / heightSize;
+            xRatio = yRatio * textureRatio;
         }
         else
         {

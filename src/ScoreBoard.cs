@@ -80,8 +80,8 @@ public class ScoreBoard : MonoBehaviour {
 
 		for(int i = 0; i < vals.Length; i++) {
 
-			// Counts up through the last 20 values only, e.g. 150 shows 130 to 150.
-			int value = vals[i] - 20;
+			// Counts up through the last 20 values only, e.g. 150 shows 130 to 150, and from 0 below 20.
+			int value = Mathf.Max(vals[i] - 20, Mathf.Min(0, vals[i]));
 			int score = vals[i];
 
 			while(value <= score) {

@@ -474,10 +474,6 @@ public class Textarea : MonoBehaviour
         else if (System.Array.IndexOf(musics, line) != -1)
         {
             Handle_Music(line);
-            // Steps two lines past a music entry, so the line right after it is never processed.
-            // For example, if currentLine is 10 on a music name, line 11 is skipped and line 12 is
-            // read.
-            currentLine++;
             currentLine++;
             readNextLine();
         }
@@ -886,15 +882,14 @@ public class Textarea : MonoBehaviour
         float yName = 0.86f;
         float xText = 0.3f;
         float yText = 0.86f;
-        // Lists up to the 20 lines before the current one. Index 0 is skipped because of the i > 0
-        // test, and negative indices are skipped too. Each entry is placed 0.05 screen units
-        // lower.
+        // Lists up to the 20 lines before the current one. Negative indices are skipped. Each
+        // entry is placed 0.05 screen units lower.
         for (int i = currentLine - 20; i < currentLine; i++)
         {
 
             // Script commands such as music, sounds, backgrounds and portraits are left out of the
             // history.
-            if (i > 0 && !HookerExists(all_lines[i]))
+            if (i >= 0 && !HookerExists(all_lines[i]))
             {
                 string line = all_lines[i].Trim();
                 string nameText = string.Empty;

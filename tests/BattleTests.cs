@@ -86,6 +86,22 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void ACriticalHitMultipliesTheAttackWithTheBoughtCritDamage()
+	{
+		GameHost h = Harness.Start();
+		PlayerPrefs.SetInt("Upgrade_CritDmg", 10);
+		Combat().StartCombat("Kes", "Bandit", "faceoff", "bg_forest");
+		h.Run("wait 0.1");
+		Place(h, 0, 0, 12, 0);
+		Unit bandit = UnitAt(12, 0);
+		bandit.hp = 100;
+		UnitAt(13, 0).critChance = 1f;
+		h.Run("cell 12 0");
+		// Attack 12, random 1 to 4, armor 2; the crit multiplier is 2 plus 10 levels of a tenth, so 12 * 2 more.
+		Assert.InRange(bandit.hp, 100 - 38, 100 - 35);
+	}
+
+	[Fact]
 	public void BlockHalvesDamageParryStopsItAndABackstabAddsTwoFifths()
 	{
 		GameHost h = Fight("Kes", "Bandit");
@@ -235,6 +251,17 @@ public class BattleTests
 		Assert.Equal("Bandit", At(12, 0));
 		Assert.True(kes.hp < 60);
 		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void AnEnemyInRangeOfAnAllyOnTheEdgeColumnAttacksFromWhereItStands()
+	{
+		GameHost h = Fight("Kes", "Bandit(Archer)");
+		Place(h, 0, 0, 10, 0);
+		h.Run("click Block");
+		h.Run("wait 2");
+		Assert.Equal("Bandit(Archer)", At(10, 0));
+		Assert.True(UnitAt(13, 0).hp < 60);
 	}
 
 	[Fact]

@@ -147,12 +147,19 @@ public class HostTests
 	}
 
 	[Fact]
-	public void TheBattleMenuForwardsACancelledTouch()
+	public void TheDialoguesBattleMenuForwardsATap()
 	{
-		GameHost h = StoryTests.Chapter(2, 4);
+		GameHost h = Harness.Start();
+		// Back from the shop, a location story shows its battle menu again.
+		GameObject.Find("DialogueManager").GetComponent<DialogueManager>().scriptName = "Village_1";
+		PlayerPrefs.SetInt("lineNumber", 5);
+		PlayerPrefs.SetInt("from_upgrade", 1);
+		Application.LoadLevel("Dialogue");
+		h.Run("wait 0.1");
 		Rect r = h.Find("Skip").guiText.GetScreenRect();
-		// MenuButtons forwards ended touches; only BattleMenu forwards a cancelled one.
 		h.Run("touch " + (r.x + 5) + " " + (r.y + 5) + " canceled");
+		Assert.NotNull(h.Find("BattleMenu"));
+		h.Run("touch " + (r.x + 5) + " " + (r.y + 5));
 		Assert.Null(h.Find("BattleMenu"));
 	}
 
@@ -172,10 +179,10 @@ public class HostTests
 			h.Run("wait 2");
 			Assert.True(title.color.a > 1f);
 
-			// The backlog's background is sized from the screen when it first shows.
+			// The backlog's background is sized from the screen when it first shows: a square art fits the height.
 			h.Run("click Continue");
 			h.Run("click BacklogButton");
-			Assert.Equal(new Rect(0, 0, 768, 1024), h.Find("BacklogBG").guiTexture.pixelInset);
+			Assert.Equal(new Rect(0, 0, 768, 768), h.Find("BacklogBG").guiTexture.pixelInset);
 		}
 		finally
 		{

@@ -62,6 +62,8 @@ public class MapTests
 		PlayerPrefs.SetInt("Upgrade_SP", 5);
 		h.Run("click Story");
 		h.Run("click");
+		// The line after the music cue is read.
+		Assert.Contains("text Text: Smoke rose from the camp at the edge of the trees.", h.Run("show"));
 		h.Run("click");
 		Assert.Contains("text NameLabel: Niv", h.Run("show"));
 		h.Run("click");
@@ -100,6 +102,21 @@ public class MapTests
 		string story = h.Run("show");
 		Assert.Contains("level: Dialogue", story);
 		Assert.Contains("text Text: You fight well for a forest guard.", story);
+	}
+
+	[Fact]
+	public void WithBattlesOffTheCombatLineIsPassedAndReadingGoesOn()
+	{
+		GameHost h = Harness.Start();
+		h.Run("click Options_Battle");
+		NewGame(h);
+		PlayForest(h);
+		h.Run("click Village");
+		h.Run("click Story");
+		for (int i = 0; i < 3; i++) h.Run("click");
+		Assert.Contains("text Text: You fight well for a forest guard.", h.Run("show"));
+		h.Run("click");
+		Assert.Equal("Navigation", Engine.LevelName);
 	}
 
 	[Fact]

@@ -31,6 +31,17 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void CreditsCountUpToTheAmount()
+	{
+		GameHost h = Harness.Start();
+		OpenShop(h);
+		GUICredits credits = h.Find("Credits").GetComponent<GUICredits>();
+		credits.StartCoroutine(credits.UpdateCredits(3));
+		h.Run("wait 1");
+		Assert.Contains("text Credits: 3c", Show(h));
+	}
+
+	[Fact]
 	public void BuyingTakesTheCostRaisesTheLevelFillsTheBarAndShowsMaxAtTheCap()
 	{
 		GameHost h = Harness.Start();

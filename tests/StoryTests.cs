@@ -206,11 +206,11 @@ public class StoryTests
 	[Fact]
 	public void FightPlaysTheCombatLineAndTheStoryGoesOnAfterIt()
 	{
-		GameHost h = Chapter(2, 4);
+		GameHost h = Chapter(6, 3);
 		Assert.Contains("text Fight: Fight", h.Run("show"));
 		CombatStateManager combat = GameObject.Find("CombatStateManager").GetComponent<CombatStateManager>();
-		Assert.Equal(new[] { "Bandit", "Bandit(Spear)" }, combat.enemies);
-		Assert.Equal("surround", combat.gameType);
+		Assert.Equal(new[] { "Bandit", "Bandit(Archer)", "Bandit(Spear)" }, combat.enemies);
+		Assert.Equal("esurround", combat.gameType);
 
 		h.Run("click Fight");
 		Assert.Equal("Battle", Application.loadedLevelName);
@@ -218,7 +218,8 @@ public class StoryTests
 		h.Run("click Continue");
 		string screen = h.Run("show");
 		Assert.Contains("level: Main Menu", screen);
-		Assert.Contains("text Text: That is the last of them. We should leave the open ground.", screen);
+		// The line after the music cue that follows the combat line.
+		Assert.Contains("text Text: The bandits lost our trail in the smoke.", screen);
 		Assert.Contains("ad: Default", screen);
 	}
 
@@ -255,7 +256,7 @@ public class StoryTests
 
 		h.Run("click Skip");
 		string screen = h.Run("show");
-		Assert.Contains("text Text: The bandits turned back before a single blade was drawn.", screen);
+		Assert.Contains("text Text: That is the last of them. We should leave the open ground.", screen);
 		Assert.Null(GameObject.Find("BattleMenu"));
 	}
 }

@@ -32,6 +32,8 @@ public static class DialogueScene
 		reader.ChatButton = menuInGame.transform.Find("ChatButton").gameObject;
 		reader.menu_inGame = menuInGame;
 		reader.menu_battle = SceneKit.BattleMenu();
+		// BattleMenu forwards touches to its buttons; on the Main Menu, MenuButtons already does.
+		reader.menu_battle.AddComponent<BattleMenu>();
 		reader.menu_routes = SceneKit.RouteMenu(null);
 		reader.choice1Text = reader.menu_routes.transform.Find("Choice1").gameObject;
 		reader.choice2Text = reader.menu_routes.transform.Find("Choice2").gameObject;
