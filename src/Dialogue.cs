@@ -441,12 +441,7 @@ public class Dialogue : MonoBehaviour {
 			readNextLine();
 		}
 		else if(line.Contains("combat;")) {
-			// The decrement cancels the increment the next click makes, so reading resumes on this
-			// same line once combat hands control back. With battles off the next line is already shown.
 			Handle_Combat(line);
-			if(PlayerPrefs.GetString("Options_Battle") != "Off") {
-				currentLine--;
-			}
 			return;
 		}
 		else if(line.Contains("route;")) {
@@ -986,6 +981,10 @@ public class Dialogue : MonoBehaviour {
 			// The fields are passed in the order 3, 4, 2, 1, so a combat line needs at least five
 			// ';'-separated parts.
 			cm.StartCombat(combat.Split(';')[3], combat.Split(';')[4], combat.Split(';')[2], combat.Split(';')[1]);
+
+			// The decrement cancels the increment the next click makes, so reading resumes on this
+			// same line once combat hands control back.
+			currentLine--;
 		}
 	}
 
