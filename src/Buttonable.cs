@@ -125,10 +125,7 @@ public class Buttonable : MonoBehaviour
 
 	public void UpdateStats ()
 	{	
-		int stat = 0;
-		string upgrade_type = upgradeType;
-
-		stat = PlayerPrefs.GetInt (upgrade_type);
+		int stat = PlayerPrefs.GetInt (upgradeType);
 
 		StartCoroutine (UpdateStatBar (stat));
 	}

@@ -358,9 +358,7 @@ public class Dialogue : MonoBehaviour {
 		// Command lines recurse into the next line in the same click, so a run of commands plus
 		// one text line plays out as a single step. A directive that falls through to the bottom
 		// instead shows the line after it.
-		string[] lines = all_lines;
-
-		string line = lines[currentLine].Trim();
+		string line = all_lines[currentLine].Trim();
 
 		scriptBG.SetActive(false);
 
@@ -514,7 +512,7 @@ public class Dialogue : MonoBehaviour {
 				PlayerPrefs.SetString("LineText", line);
 			}
 
-			lines = line.Split(':');
+			string[] lines = line.Split(':');
 			Handle_Name(lines[0]);
 			line = lines[1];
 

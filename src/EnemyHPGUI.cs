@@ -12,7 +12,7 @@ public class EnemyHPGUI : MonoBehaviour {
         // Needs an object named Enemy that has a Unit component when Start runs.
         enemy = GameObject.Find("Enemy").GetComponent<Unit>();
         guiText.fontSize = Screen.width / fontScale;
-        guiText.color = this.guiText.color = new Color(0, 0.8f, 1);
+        guiText.color = new Color(0, 0.8f, 1);
 	}
 	
 	// Update is called once per frame

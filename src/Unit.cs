@@ -230,7 +230,7 @@ public class Unit : Damageable
 		// A unit counters at most once until resetStatus clears the flag, which stops two units
 		// from countering each other in an endless loop. Destroyed Unity objects compare as false
 		// here, so a dead attacker or target skips the counter.
-		if(counter == true || !(bool)unit || !(bool)enemy || !(bool)this.anim)
+		if(counter == true || !unit || !enemy || !this.anim)
 		{
 			yield break;
 		}
@@ -256,7 +256,7 @@ public class Unit : Damageable
 
 			// The counter flag is already true at this point, so this branch always runs. Both
 			// branches restore the animation and layer, and neither calls EndTurn.
-			if(counter == true || !(bool)unit || !(bool)enemy || !(bool)this.anim )
+			if(counter == true || !unit || !enemy || !this.anim )
 			{
 				this.anim.SetBool("isAttacking", false);
 				this.changeSpriteLayerOrder(currentSortingLayer);
@@ -314,7 +314,7 @@ public class Unit : Damageable
 	{
 		// The checks skip any hit on a target destroyed or deactivated by an earlier hit of the
 		// same special.
-		if((bool)target && (bool)target.transform && (bool)target.activeSelf)
+		if(target && target.transform && target.activeSelf)
 		{
 			battleManager.dealDamage(target, battleManager.calculateDamage(this.gameObject, target));
 			VisualEffects.Instance.BloodEffect(target.transform.position);
@@ -620,10 +620,9 @@ public class Unit : Damageable
 
 	public void changeSpriteLayerOrder(int gridY)
 	{
-		Transform parent = this.transform;
 		int childCount = 6;
 
-		foreach (Transform child in parent) 
+		foreach (Transform child in this.transform) 
 		{
 			// The inner loop repeats the same assignment 6 times per child. Every child must have
 			// a SpriteRenderer, or GetComponent returns null and the assignment throws.
@@ -671,7 +670,7 @@ public class Unit : Damageable
 		// The shake runs before the object check, so it plays even when recoil is skipped.
 		Camera.main.GetComponent<PerlinShake>().PlayShake(0.5f, 5f, 0.2f);
 
-		if(!(bool)this.gameObject || !(bool)this.transform)
+		if(!this.gameObject || !this.transform)
 		{
 			yield break;
 		}

@@ -5,15 +5,14 @@ public class UpgradeButton : Buttonable
 	public override void performPurchase ()
 	{	
 		int ap = 0;
-		string upgrade_type = upgradeType ;
-		int limit = FindLimit (upgrade_type);
+		int limit = FindLimit (upgradeType);
 
-		ap = PlayerPrefs.GetInt (upgrade_type);
+		ap = PlayerPrefs.GetInt (upgradeType);
 		
 		// The level rises only below the limit; credits are taken only when the level rises.
 		if (ap < limit) {
 			
-			PlayerPrefs.SetInt (upgrade_type, ap + 1);
+			PlayerPrefs.SetInt (upgradeType, ap + 1);
 			UpgradeSoundHelper.Instance.Purchase ();
 			
 			availableCredits = PlayerPrefs.GetInt ("credits");
