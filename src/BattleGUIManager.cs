@@ -6,7 +6,7 @@ using System.Collections;
 /// its starting alpha after a press.
 /// </summary>
 public class BattleGUIManager : MonoBehaviour {
-    private Color temp_color;
+    private Color rest_color;
     public BattleManager battleManager;
     public bool clickable;
 
@@ -16,7 +16,7 @@ public class BattleGUIManager : MonoBehaviour {
 	void Awake () {
         clickable = true;
         // The alpha at startup is the resting level that Update fades back down to.
-        temp_color = guiTexture.color;
+        rest_color = guiTexture.color;
 
         battleManager = GameObject.Find("BattleManager").GetComponent<BattleManager>();
 	}
@@ -29,7 +29,7 @@ public class BattleGUIManager : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
         // Fades two alpha units per second, so a full flash from 1 lasts at most half a second.
-        if (guiTexture.color.a > temp_color.a)
+        if (guiTexture.color.a > rest_color.a)
         {
             guiTexture.color = new Color(guiTexture.color.r, guiTexture.color.g, guiTexture.color.b,
                guiTexture.color.a - Time.deltaTime * 2);
@@ -47,7 +47,7 @@ public class BattleGUIManager : MonoBehaviour {
         clickable = true;
     }
 
-    public void  AlphaIncrase()
+    public void  AlphaIncrease()
     {
         guiTexture.color = new Color(guiTexture.color.r, guiTexture.color.g, guiTexture.color.b, 1);
     }

@@ -804,11 +804,11 @@ public class BattleManager : MonoBehaviour {
 		// tagged ally found is returned.
 		float distance = 50.0f;
 
-		// Finds the animal that we are closest to!
+		// Finds the ally that we are closest to!
 		if (allies.Length > 0) {
-			foreach (GameObject animal in allies) {
-				// Get the current node and check if there's a unit to the left and right of animal, skip if there is.
-				Node animalNode = grid.NodeFromWorldPoint(animal.transform.position);
+			foreach (GameObject ally in allies) {
+				// Get the current node and check if there's a unit to the left and right of the ally, skip if there is.
+				Node allyNode = grid.NodeFromWorldPoint(ally.transform.position);
 				string attType = currentUnit.GetComponent<Unit>().attackType;
 				int range = 1;
 
@@ -818,15 +818,15 @@ public class BattleManager : MonoBehaviour {
 					range = 2;
 				}
 
-				bool leftNode = (animalNode.gridX - range > 0) && grid.NodeFromGrid(animalNode.gridX - range, animalNode.gridY).unit;
-				bool rightNode = (animalNode.gridX + range < grid.gridSizeX - 1) && grid.NodeFromGrid(animalNode.gridX + range, animalNode.gridY).unit;
-				if (leftNode && rightNode) {
+				bool leftTaken = (allyNode.gridX - range > 0) && grid.NodeFromGrid(allyNode.gridX - range, allyNode.gridY).unit;
+				bool rightTaken = (allyNode.gridX + range < grid.gridSizeX - 1) && grid.NodeFromGrid(allyNode.gridX + range, allyNode.gridY).unit;
+				if (leftTaken && rightTaken) {
 					continue;
 				}
 
-				if (calculateDistance(currentUnit, animal) <= distance) {
-					closest = animal;
-					distance = calculateDistance(currentUnit, animal);
+				if (calculateDistance(currentUnit, ally) <= distance) {
+					closest = ally;
+					distance = calculateDistance(currentUnit, ally);
 				}
 			}
 		}
@@ -976,15 +976,15 @@ public class BattleManager : MonoBehaviour {
 	}
 
 	// Heals a given unit.
-	public void healUnit(GameObject defender, int damage) {
+	public void healUnit(GameObject target, int amount) {
 		// Returns if there's nothing to do...
-		if (!defender) {
+		if (!target) {
 			return;
 		}
 
 		// Processes healing.
-		Unit enemyUnit_script = defender.GetComponent<Unit>();
-		Unit allyUnit_script = currentUnit.GetComponent<Unit>();
+		Unit target_script = target.GetComponent<Unit>();
+		Unit healer_script = currentUnit.GetComponent<Unit>();
 
 		// Add a bit of random healing.
 		int heal = UnityEngine.Random.Range(1, 4);
@@ -993,16 +993,16 @@ public class BattleManager : MonoBehaviour {
 		sfx.playSound("healUnit");
 
 		// Resets the attacker's charge points and destroys the state.
-		allyUnit_script.resetStatus();
+		healer_script.resetStatus();
 
 		// Recolors the unit..
-		grid.NodeFromWorldPoint(defender.transform.position).paintHP();
+		grid.NodeFromWorldPoint(target.transform.position).paintHP();
 
 		// Display the heal effect.
-		StartCoroutine(VisualEffects.Instance.Damage(defender.transform.position, "+ " + (damage + heal).ToString(), new Color(0.0f, 1.0f, 0.0f)));
+		StartCoroutine(VisualEffects.Instance.Damage(target.transform.position, "+ " + (amount + heal).ToString(), new Color(0.0f, 1.0f, 0.0f)));
 
-		// Adds the healing to the defender.
-		enemyUnit_script.hp += damage + heal;
+		// Adds the healing to the target.
+		target_script.hp += amount + heal;
 	}
 
 	// Deals damage to a defender and destroys the game state.
@@ -1013,12 +1013,12 @@ public class BattleManager : MonoBehaviour {
 		}
 
 		// Gathers all the variables of the function.
-		Unit enemyUnit_script = defender.GetComponent<Unit>();
-		Unit allyUnit_script = currentUnit.GetComponent<Unit>();
+		Unit defender_script = defender.GetComponent<Unit>();
+		Unit attacker_script = currentUnit.GetComponent<Unit>();
 		bool backstab = false;
 
 		// Backstab check...
-		if (enemyUnit_script.facing == allyUnit_script.facing) {
+		if (defender_script.facing == attacker_script.facing) {
 			backstab = true;
 		}
 
@@ -1026,7 +1026,7 @@ public class BattleManager : MonoBehaviour {
 		Camera.main.GetComponent<PerlinShake>().PlayShake(0.5f, 5.0f, 0.2f);
 
 		// Checks if the enemy can block.
-		if (enemyUnit_script.blocking && UnityEngine.Random.value <= enemyUnit_script.blockChance) {
+		if (defender_script.blocking && UnityEngine.Random.value <= defender_script.blockChance) {
 			// Play blocking effect.
 			VisualEffects.Instance.ShieldEffect(defender.transform.position);
 			VisualEffects.Instance.BloodEffect(defender.transform.position);
@@ -1038,17 +1038,17 @@ public class BattleManager : MonoBehaviour {
 				// becomes 7 + ceil(2.8) = 10.
 				damage = Mathf.CeilToInt(damage / 2.0f);
 			}
-		} else if (enemyUnit_script.parrying && UnityEngine.Random.value <= enemyUnit_script.parryChance) {
+		} else if (defender_script.parrying && UnityEngine.Random.value <= defender_script.parryChance) {
 			// Play parrying effect and block all damage.
 			VisualEffects.Instance.ParryEffect(defender.transform.position);
 			sfx.playSound("knife_whip2");
 			// A parry sets damage to 0, but the later minimum is not applied, so a parried hit
 			// deals nothing. A parried backstab also stays at 0.
 			damage = 0;
-		} else if (!allyUnit_script.critical) {
+		} else if (!attacker_script.critical) {
 			// Play melee sound effect.
 			string attackSoundEffect = string.Empty;
-			if (allyUnit_script.attackType == "range") {
+			if (attacker_script.attackType == "range") {
 				attackSoundEffect = "bow_1";
 			} else {
 				attackSoundEffect = "knife_meat" + UnityEngine.Random.Range(1, 5).ToString();
@@ -1059,8 +1059,8 @@ public class BattleManager : MonoBehaviour {
 		}
 
 		// Resets the attacker's charge points and destroys the state.
-		if (!allyUnit_script.critical) {
-			allyUnit_script.resetStatus();
+		if (!attacker_script.critical) {
+			attacker_script.resetStatus();
 		}
 
 		// Does damage down from backstab.
@@ -1071,21 +1071,21 @@ public class BattleManager : MonoBehaviour {
 
 		// Recolors the unit..
 		grid.NodeFromWorldPoint(defender.transform.position).paintHP();
-		if (allyUnit_script.tag == "Ally") {
+		if (attacker_script.tag == "Ally") {
 			// Only damage dealt by allies counts toward the score, including backstab damage after
 			// it is added.
 			score_damage += damage;
 		}
 
 		// Deals damage to the defender and checks if they've been killed.
-		enemyUnit_script.hp -= damage;
-		takeDamage(allyUnit_script, defender);
+		defender_script.hp -= damage;
+		takeDamage(attacker_script, defender);
 
 		// Display the attack value...
 		StartCoroutine(VisualEffects.Instance.Damage(defender.transform.position, damage.ToString(), new Color(1.0f, 0.0f, 0.0f)));
 
 		// If we've been destroyed, destroy the unit and take a turn.
-		if (enemyUnit_script.hp <= 0) {
+		if (defender_script.hp <= 0) {
 			StartCoroutine(destroyUnit(defender));
 		}
 	}

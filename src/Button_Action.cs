@@ -22,7 +22,7 @@ public class Button_Action : BattleGUIManager {
             battleManager.currentUnit.GetComponent<Unit>().Invoke(buttonType, 0.0f);
             battleManager.clickEnabled = false;
 
-            AlphaIncrase();
+            AlphaIncrease();
             StartCoroutine(resetClick());
         }
     }

@@ -228,7 +228,7 @@ public class Buttonable : MonoBehaviour
 		return 5;
 	}
 
-	public void CheckMax (int ap, int limit)
+	public void CheckMax (int level, int limit)
 	{
 		int space = 18; // number of total chars in a button's name
 		
@@ -240,9 +240,9 @@ public class Buttonable : MonoBehaviour
 			
 		}
 
-		// ap is the level before the last purchase, one below the stored level, so "max" shows
+		// level is the level before the last purchase, one below the stored level, so "max" shows
 		// from limit - 1 up.
-		if (ap >= limit - 1) {
+		if (level >= limit - 1) {
 			if (position == "right") {
 				textValue.text = "max" + padSpaces + originalGUIText;
 			} else {

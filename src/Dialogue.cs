@@ -326,7 +326,7 @@ public class Dialogue : MonoBehaviour {
 		Application.LoadLevel("Main Menu");
 	}
 
-	private bool HookerExists(string line) {
+	private bool IsCommand(string line) {
 
 		line = line.Trim();
 
@@ -523,7 +523,7 @@ public class Dialogue : MonoBehaviour {
 		}
 		
 		// Command lines are never printed, even when a directive above has already handled them.
-		if(!HookerExists(line)) {
+		if(!IsCommand(line)) {
 			if(!BacklogOn) {
 				txtAlpha = 0f;
 			}
@@ -923,8 +923,8 @@ public class Dialogue : MonoBehaviour {
 		canRead = false;
 		BacklogOn = true;
 
-		float x_vn = 0.11f;
-		float y_vn = 0.86f;
+		float x_name = 0.11f;
+		float y_name = 0.86f;
 		float x_text = 0.30f; //needs to be x/2 of our text width while the first is pretty consistent
 		float y_text = 0.86f;
 
@@ -932,11 +932,11 @@ public class Dialogue : MonoBehaviour {
 		// command lines are skipped without taking a row.
 		for(int i = currentLine - 15; i < currentLine; i++) {
 			if(i >= 0) {
-			if(!HookerExists(all_lines[i])) {
+			if(!IsCommand(all_lines[i])) {
 
 				string line = all_lines[i].Trim();
 				string name = string.Empty;
-				string scr = string.Empty;
+				string lineText = string.Empty;
 				Color charColor = Color.white;
 
 				//get name colors
@@ -944,21 +944,21 @@ public class Dialogue : MonoBehaviour {
 					string[] lines = line.Split(':');
 					name = GetCharacterName(lines[0]);
 					charColor = GetCharacterColor(lines[0]);
-					scr = lines[1];
+					lineText = lines[1];
 				}
 				else {
-					scr = line;
+					lineText = line;
 				}
 
-				GUIText nameStr = Instantiate(BacklogName, new Vector3(x_vn, y_vn, 6), Quaternion.identity) as GUIText;
+				GUIText nameStr = Instantiate(BacklogName, new Vector3(x_name, y_name, 6), Quaternion.identity) as GUIText;
 				GUIText text = Instantiate(BacklogText, new Vector3(x_text, y_text, 6), Quaternion.identity) as GUIText;
-				text.text = scr;
+				text.text = lineText;
 				text.color = charColor;
 				nameStr.text = name;
 				nameStr.color = charColor;
 
 				//setup locations
-				y_vn -= 0.05f;
+				y_name -= 0.05f;
 				y_text -= 0.05f;
 				}
 			}

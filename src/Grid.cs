@@ -105,7 +105,7 @@ public class Grid : MonoBehaviour
 	/// </summary>
 	public List<Node> NodesInRange(Node node, int range) {
 		List<Node> validMoveNodes = new List<Node>();
-        int loopFlag = 1;
+        int rowInset = 1;
 		for (int y = node.gridY + 1; y <= node.gridY + range; y++)
 		{
 			// An enemy directly above ends the upward scan; only the tiles diagonally beside it
@@ -113,7 +113,7 @@ public class Grid : MonoBehaviour
 			// holds an ally.
 			if (y >= 0 && y < gridSizeY && NodeFromGrid(node.gridX, y).unit && NodeFromGrid(node.gridX, y).unit.tag == "Enemy")
 			{
-				bool tmpFlag = false;
+				bool sideAdded = false;
 				// An enemy on the last row in range adds nothing for that row.
 				if (node.gridY + range == y)
 				{
@@ -125,7 +125,7 @@ public class Grid : MonoBehaviour
 					if (NodeFromGrid(node.gridX - 1, node.gridY).unit == null || NodeFromGrid(node.gridX - 1, node.gridY).unit.tag == "Ally")
 					{
 						validMoveNodes.Add(NodeFromGrid(node.gridX - 1, y));
-						tmpFlag = true;
+						sideAdded = true;
 					}
 				}
 				if (node.gridX + 1 < gridSizeX)
@@ -133,18 +133,18 @@ public class Grid : MonoBehaviour
 					if (NodeFromGrid(node.gridX + 1, node.gridY).unit == null || NodeFromGrid(node.gridX + 1, node.gridY).unit.tag == "Ally")
 					{
 						validMoveNodes.Add(NodeFromGrid(node.gridX + 1, y));
-						tmpFlag = true;
+						sideAdded = true;
 					}
 				}
 
 				// Taking a side route costs one extra step, so the next row is narrowed one more.
-				if (tmpFlag) loopFlag++;
+				if (sideAdded) rowInset++;
                 break;
             }
 
-            // Row width shrinks with distance: range 3, one row up, loopFlag 1 covers
+            // Row width shrinks with distance: range 3, one row up, rowInset 1 covers
             // gridX-2..gridX+2; two rows up covers gridX-1..gridX+1.
-            for (int x = node.gridX - range + loopFlag; x <= node.gridX + range - loopFlag; x++)
+            for (int x = node.gridX - range + rowInset; x <= node.gridX + range - rowInset; x++)
             {
                 if (x >= 0 && x < gridSizeX && y >= 0 && y < gridSizeY)
                 {
@@ -152,15 +152,15 @@ public class Grid : MonoBehaviour
                 }
 
             }
-            loopFlag++;
+            rowInset++;
             
         }
-        loopFlag = 1;
+        rowInset = 1;
         for (int y = node.gridY - 1; y >= node.gridY - range; y--)
 		{
 			if (y >= 0 && y < gridSizeY && NodeFromGrid(node.gridX, y).unit && NodeFromGrid(node.gridX, y).unit.tag == "Enemy")
 			{
-				bool tmpFlag = false;
+				bool sideAdded = false;
 				if (node.gridY - range == y)
 				{
 					break;
@@ -175,29 +175,29 @@ public class Grid : MonoBehaviour
 				{
 					if (NodeFromGrid(node.gridX - 1, node.gridY).unit == null || NodeFromGrid(node.gridX - 1, node.gridY).unit.tag == "Ally") {
 						validMoveNodes.Add(NodeFromGrid(node.gridX - 1, y));
-						tmpFlag = true;
+						sideAdded = true;
 					}
 				}
 				if (node.gridX + 1 < gridSizeX)
 				{
 					if (NodeFromGrid(node.gridX +1, node.gridY).unit == null || NodeFromGrid(node.gridX + 1, node.gridY).unit.tag == "Ally") {
 						validMoveNodes.Add(NodeFromGrid(node.gridX + 1, y));
-						tmpFlag = true;
+						sideAdded = true;
 					}
 				}
 
-				if (tmpFlag) loopFlag++;
+				if (sideAdded) rowInset++;
                 break;
             }
 
-            for (int x = node.gridX - range + loopFlag; x <= node.gridX + range - loopFlag; x++)
+            for (int x = node.gridX - range + rowInset; x <= node.gridX + range - rowInset; x++)
             {
                 if (x >= 0 && x < gridSizeX && y >= 0 && y < gridSizeY)
                 {
                     validMoveNodes.Add(NodeFromGrid(x, y));
                 }
             }
-            loopFlag++;
+            rowInset++;
 
         }
 

@@ -334,7 +334,7 @@ public class Textarea : MonoBehaviour
 
     }
 
-    bool HookerExists(string line)
+    bool IsCommand(string line)
     {
         line = line.Trim();
         if (line.Contains("redScreen")
@@ -456,7 +456,7 @@ public class Textarea : MonoBehaviour
         else if (System.Array.IndexOf(sfxs, line) != -1)
         {
             // A sound entry doesn't advance currentLine, so the tail below reads the same sound
-            // line again. HookerExists hides it, and the player must press again to go on.
+            // line again. IsCommand hides it, and the player must press again to go on.
             Handle_SFX(line);
             Text_None();
             return;
@@ -511,7 +511,7 @@ public class Textarea : MonoBehaviour
         // charsLg entry this is the line just past the portrait tag, so the dialogue shows in the
         // same step.
         line = all_lines[currentLine].Trim();
-        bool cond = false;
+        bool hasName = false;
 
         if (line.IndexOf(":") != -1)
         {
@@ -520,12 +520,12 @@ public class Textarea : MonoBehaviour
             string[] split = line.Split(":"[0]);
             Handle_Name(split[0]);
             line = split[1];
-            cond = true;
+            hasName = true;
         }
         else
             this.guiText.color = Color.white;
 
-        if (!HookerExists(line))
+        if (!IsCommand(line))
         {
             // While the backlog is open, the text isn't reset to transparent, so the line doesn't
             // re-fade behind the overlay.
@@ -534,7 +534,7 @@ public class Textarea : MonoBehaviour
             scriptBG.SetActive(true);
 
             this.guiText.text = line;
-            if (!cond && !isBattleScene)
+            if (!hasName && !isBattleScene)
                 PlayerPrefs.SetString("LineText", line);
 
         }
@@ -700,7 +700,7 @@ public class Textarea : MonoBehaviour
     {
         string[] result = new string[collection.Length];
         // The last element is never trimmed and stays null. With a trailing newline this is the
-        // empty piece after the last "\n". HookerExists won't match a null against a real line.
+        // empty piece after the last "\n". IsCommand won't match a null against a real line.
         for (int i = 0; i < collection.Length - 1; i++)
         {
             result[i] = collection[i].Trim();
@@ -889,7 +889,7 @@ public class Textarea : MonoBehaviour
 
             // Script commands such as music, sounds, backgrounds and portraits are left out of the
             // history.
-            if (i >= 0 && !HookerExists(all_lines[i]))
+            if (i >= 0 && !IsCommand(all_lines[i]))
             {
                 string line = all_lines[i].Trim();
                 string nameText = string.Empty;

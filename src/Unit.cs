@@ -620,13 +620,13 @@ public class Unit : Damageable
 
 	public void changeSpriteLayerOrder(int gridY)
 	{
-		int childCount = 6;
+		int repeats = 6;
 
 		foreach (Transform child in this.transform) 
 		{
 			// The inner loop repeats the same assignment 6 times per child. Every child must have
 			// a SpriteRenderer, or GetComponent returns null and the assignment throws.
-			for (int i = 0; i < childCount; ++i) 
+			for (int i = 0; i < repeats; ++i) 
 			{
 				if(gridY == 9)
 				{

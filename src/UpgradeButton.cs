@@ -4,15 +4,15 @@ public class UpgradeButton : Buttonable
 { 
 	public override void performPurchase ()
 	{	
-		int ap = 0;
+		int level = 0;
 		int limit = FindLimit (upgradeType);
 
-		ap = PlayerPrefs.GetInt (upgradeType);
+		level = PlayerPrefs.GetInt (upgradeType);
 		
 		// The level rises only below the limit; credits are taken only when the level rises.
-		if (ap < limit) {
+		if (level < limit) {
 			
-			PlayerPrefs.SetInt (upgradeType, ap + 1);
+			PlayerPrefs.SetInt (upgradeType, level + 1);
 			UpgradeSoundHelper.Instance.Purchase ();
 			
 			availableCredits = PlayerPrefs.GetInt ("credits");
@@ -23,6 +23,6 @@ public class UpgradeButton : Buttonable
 		}
 		
 		// Passes the level from before this purchase.
-		CheckMax (ap, limit);
+		CheckMax (level, limit);
 	}
 }
