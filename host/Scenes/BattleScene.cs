@@ -6,8 +6,8 @@ using UnityEngine;
 // units "Prefabs/Units/<name>" (heroes, the default party's guards and the enemies of Prefabs/Units/EnemyList).
 public static class BattleScene
 {
-	// Tile size: 14 columns 1.2 wide and 5 rows 1 high.
-	const float TileX = 0.6f, TileY = 0.5f;
+	// Half a tile: 14 columns 1.2 wide and 5 rows 1 high.
+	const float TileXRadius = 0.6f, TileYRadius = 0.5f;
 
 	public static void RegisterPrefabs()
 	{
@@ -82,9 +82,9 @@ public static class BattleScene
 		GameObject managerObject = SceneKit.Obj("BattleManager");
 		BattleManager manager = managerObject.AddComponent<BattleManager>();
 		Grid grid = managerObject.AddComponent<Grid>();
-		grid.nodeXRadius = TileX;
-		grid.nodeRadius = TileY;
-		grid.gridWorldSize = new Vector2(14 * 2 * TileX, 5 * 2 * TileY);
+		grid.nodeXRadius = TileXRadius;
+		grid.nodeRadius = TileYRadius;
+		grid.gridWorldSize = new Vector2(14 * 2 * TileXRadius, 5 * 2 * TileYRadius);
 		managerObject.AddComponent<Pathfinding>();
 		Generator generator = managerObject.AddComponent<Generator>();
 		generator.item_hp = Item("ItemHP", "hp");

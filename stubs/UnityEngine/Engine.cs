@@ -272,16 +272,16 @@ namespace UnityEngine
 			if (Echo) Console.Error.WriteLine(text);
 		}
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
+		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine)
 		{
 			if (routine == null) return null;
-			if (!owner.owner.activeInHierarchy)
+			if (!mb.owner.activeInHierarchy)
 			{
-				Log("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
+				Log("Coroutine couldn't be started because the game object '" + mb.name + "' is inactive!");
 				return null;
 			}
 			Coroutine c = new Coroutine();
-			c.owner = owner;
+			c.owner = mb;
 			c.stack.Push(routine);
 			Step(c);
 			if (!c.done) coroutines.Add(c);
@@ -303,12 +303,12 @@ namespace UnityEngine
 					if (c.stack.Count == 0) { c.done = true; return; }
 					continue;
 				}
-				object y = top.Current;
-				if (y is IEnumerator) { c.stack.Push((IEnumerator)y); continue; }
+				object yielded = top.Current;
+				if (yielded is IEnumerator) { c.stack.Push((IEnumerator)yielded); continue; }
 				c.resumeFrame = frame + 1;
 				c.resumeTime = 0;
-				c.waitFor = y as Coroutine;
-				WaitForSeconds wait = y as WaitForSeconds;
+				c.waitFor = yielded as Coroutine;
+				WaitForSeconds wait = yielded as WaitForSeconds;
 				if (wait != null) c.resumeTime = time + wait.seconds;
 				return;
 			}

@@ -76,12 +76,12 @@ namespace UnityEngine
 			{
 				string dir = Path.GetDirectoryName(Path.Combine(root, path));
 				string stem = Path.GetFileName(path);
-				string text = Directory.Exists(dir) ? Directory.GetFiles(dir, stem + ".*").OrderBy(f => f).FirstOrDefault() : null;
-				if (text != null)
+				string file = Directory.Exists(dir) ? Directory.GetFiles(dir, stem + ".*").OrderBy(f => f).FirstOrDefault() : null;
+				if (file != null)
 				{
 					TextAsset asset = new TextAsset();
 					asset.name = stem;
-					asset.content = File.ReadAllText(text);
+					asset.content = File.ReadAllText(file);
 					return asset;
 				}
 			}
