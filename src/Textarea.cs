@@ -356,10 +356,10 @@ public class Textarea : MonoBehaviour
 
     public void readNextLine()
     {
-        string[] all_lines = this.all_lines;
+        string[] lines = all_lines;
         // The script can repeat this method many times in a row. Each "none", background,
         // "mininone" or "smnone" line is handled and then followed straight away by the next line.
-        string line = all_lines[currentLine].Trim();
+        string line = lines[currentLine].Trim();
 
         scriptBG.SetActive(false);
 
@@ -510,7 +510,7 @@ public class Textarea : MonoBehaviour
         // Re-reads the line at currentLine, which a handler above may have moved. After a chars or
         // charsLg entry this is the line just past the portrait tag, so the dialogue shows in the
         // same step.
-        line = all_lines[currentLine].Trim();
+        line = lines[currentLine].Trim();
         bool hasName = false;
 
         if (line.IndexOf(":") != -1)
